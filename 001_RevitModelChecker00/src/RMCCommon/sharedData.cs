@@ -155,7 +155,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 		private static bool _UpdatesDialogGiven = false;
 		#endregion
 
-		public static string ExpandByCapitals(string orString)
+		public static string ExpandByCapitals(this string orString)
 		{
 			string str = string.Empty;
 			for (int i = 0; i < orString.Length; i++)
@@ -170,7 +170,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 			return str.Trim();
 		}
 
-		public static string GetConditionDisplay(FilterVM.Conditions cnd)
+		public static string GetConditionDisplay(this FilterVM.Conditions cnd)
 		{
 			switch (cnd)
 			{

@@ -13,7 +13,7 @@ using System.Windows.Media;
 using System.Xml;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using UnitConverter;
+using static DORRENO.Revit.ModelChecker.MCCommon.UnitConverter;
 
 namespace DORRENO.Revit.ModelChecker.MCCommon
 {

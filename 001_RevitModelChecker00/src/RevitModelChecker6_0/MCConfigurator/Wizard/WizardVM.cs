@@ -1450,7 +1450,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					pageDone.PageId = "DONE";
 					pageDone.Description = this._buildingCheck.Description;
 					pageDone.FailText = this._buildingCheck.FailureMessage;
-					pageDone.Name = (this._buildingCheck.IsElementCheck || this._buildingCheck.SelectedCheck.CheckType == CheckVM.CheckTypes.NA) ? this._buildingCheck.Name : this._buildingCheck.SelectedCheck.CheckTitle;
+					pageDone.Name = (this._buildingCheck.IsElementCheck || this._buildingCheck.SelectedCheck.CheckType == CheckVM.CheckTypes.Custom) ? this._buildingCheck.Name : this._buildingCheck.SelectedCheck.CheckTitle;
 					pageDone.ShowFailureText = this._buildingCheck.IsElementCheck;
 					optionPageVM = pageDone;
 					break;
@@ -1496,7 +1496,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = pageParameter.ParameterName;
 					filterVM.Condition = (FilterVM.Conditions)pageParameter.SelectedItem.Id;
 					filterVM.Value = (pageParameter.SelectedItem.RequiresAdditionalData ? pageParameter.ParameterValue : true.ToString());
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					filterVM.UnitClass = pageParameter.UnitClass;
 					filterVM.Unit = pageParameter.Unit;
 					return new List<FilterVM>
@@ -1512,7 +1512,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = "Value";
 					filterVM.Condition = (pageYesNoFilter.IsYes ? FilterVM.Conditions.Equal : FilterVM.Conditions.NotEqual);
 					filterVM.Value = pageYesNoFilter.SelectedItem.Id.ToString();
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1526,7 +1526,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = "Full Class Name";
 					filterVM.Condition = FilterVM.Conditions.Equal;
 					filterVM.Value = pageTextEntry.Text;
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1538,7 +1538,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Category = FilterVM.Categories.View;
 					filterVM.Property = "Is Defined";
 					filterVM.Value = ((bool)(pg as PageQuestions).SelectedOption.AnswerArgs) ? "True" : "False";
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1552,7 +1552,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = (pg as PageTextAndOptions).Text;
 					filterVM.Condition = FilterVM.Conditions.Equal;
 					filterVM.Value = phaseStatusOptions.ToString();
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1566,7 +1566,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = "Elevation";
 					filterVM.Condition = (FilterVM.Conditions)pageLevel.Comparers.Where((ListItemVM x) => x.IsChecked).FirstOrDefault<ListItemVM>().Id;
 					filterVM.Value = pageLevel.LevelHeight.ToString();
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1579,7 +1579,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = "Is Defined";
 					filterVM.Condition = FilterVM.Conditions.Equal;
 					filterVM.Value = ((bool)(pg as PageQuestions).SelectedOption.AnswerArgs) ? "True" : "False";
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1593,7 +1593,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Property = pageParameter.ParameterName;
 					filterVM.Condition = (FilterVM.Conditions)pageParameter.SelectedItem.Id;
 					filterVM.Value = (pageParameter.SelectedItem.RequiresAdditionalData ? pageParameter.ParameterValue : true.ToString());
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					filterVM.Unit = pageParameter.Unit;
 					filterVM.UnitClass = pageParameter.UnitClass;
 					return new List<FilterVM>
@@ -1607,7 +1607,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.Category = ((pg as PageQuestions).SelectedOption.RoomSpaceOption == WizardVM.RoomSpaceOptions.Room) ? FilterVM.Categories.Room : FilterVM.Categories.Space;
 					filterVM.Property = "Is Defined";
 					filterVM.Value = ((bool)(pg as PageQuestions).SelectedOption.AnswerArgs) ? "True" : "False";
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1658,7 +1658,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					}
 					filterVM.Condition = (FilterVM.Conditions)pageName.Comparers.Where((ListItemVM x) => x.IsChecked).FirstOrDefault<ListItemVM>().Id;
 					filterVM.Value = pageName.Text;
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
 						filterVM
@@ -1720,7 +1720,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							this._buildingCheck.Description = "Check if any Model Groups exist in the model, whether or not they are placed.";
 							break;
 					}
-					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.ExcludeIf : FilterVM.Operators.If);
+					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return flag ? new List<FilterVM>
 					{
 						filterVM,

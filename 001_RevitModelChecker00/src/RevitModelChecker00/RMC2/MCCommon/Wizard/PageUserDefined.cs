@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.ComponentModel;
-using DORRENO.Revit.ModelChecker.MCCommon.Wizard.interfaces;
 using ValidationTypes = DORRENO.Revit.ModelChecker.MCCommon.ViewModel.FilterVM.ValidationTypes;
 
 namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Collections.ObjectModel;
-using DORRENO.Revit.ModelChecker.MCCommon.Wizard.interfaces;
 
 namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 	public class PageYesNoFilter : OptionPageVM {

@@ -43,7 +43,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 				}
 			}
 
-			if (vm.EnableUnits && vm.UnitClass != UnitsClass.None) {
+			if (vm.EnableUnits && vm.UnitClass != UnitConverter.UnitClasses.None) {
 				if (!isNumeric) {
 					string valueEntered2 = "You have selected a unit type that requires a numeric value.  The value you have entered could not be converted to a number.";
 					MessageBox.Show(valueEntered2, "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
