@@ -126,5 +126,29 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 catch { }
             }
         }
+
+        private void btnWizard_Click(object sender, RoutedEventArgs e)
+        {
+            CheckVM check = DataContext as CheckVM;
+            if (check != null)
+                check.Initialize(true);
+        }
+
+        private void btnAdvanced_Click(object sender, RoutedEventArgs e)
+        {
+            CheckVM check = DataContext as CheckVM;
+            if (check != null)
+                check.Initialize(false);
+        }
+
+        private void btnMoveFilter_Click(object sender, RoutedEventArgs e)
+        {
+            Button btn = sender as Button;
+            FilterVM filter = btn.DataContext as FilterVM;
+            bool moveUp = (string)btn.Tag == "Up";
+            int index = filter.Check.Filters.IndexOf(filter);
+            if ((moveUp && index > 0) || (!moveUp && index < filter.Check.Filters.Count - 1))
+                filter.Check.MoveFilter(filter, moveUp);
+        }
     }
 }
