@@ -1546,7 +1546,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				}
 				case "E320":
 				{
-					WizardVM.PhaseStatusOptions phaseStatusOptions = (WizardVM.PhaseStatusOptions)(pg as PageQuestions).SelectedOption.AnswerArgs;
+					WizardVM.PhaseStatusOptions phaseStatusOptions = (WizardVM.PhaseStatusOptions)(pg as PageTextAndOptions).SelectedOption.AnswerArgs;
 					FilterVM filterVM = new FilterVM(this._buildingCheck);
 					filterVM.Category = FilterVM.Categories.PhaseStatus;
 					filterVM.Property = (pg as PageTextAndOptions).Text;
