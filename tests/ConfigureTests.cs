@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using DORRENO.Revit.ModelChecker.MCCommon;
+using DORRENO.Revit.ModelChecker.MCCommon.ViewModel;
+using Xunit;
+
+namespace RMC.Tests
+{
+    public class ConfigureTests
+    {
+        // No Icon, Image or check IsChecked attributes: their setters name WPF types.
+        const string Xml = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<MCSettings AllowRequired=""True"" Name=""Office"">
+  <Heading HeadingText=""Model"" Description="""">
+    <Section SectionName=""1"" Title=""Walls"" IsChecked=""True"" Description="""">
+      <Check CheckName=""Wall Marks"" IsModelCheck=""False"" CheckType=""Custom"" IsInitialized=""True"">
+        <Filter Operator=""And"" Category=""Category"" Property=""OST_Walls"" Condition=""Included"" Value=""True"" />
+        <Filter Operator=""And"" Category=""Parameter"" Property=""Mark"" Condition=""DoesNotContain"" Value=""W-"" />
+      </Check>
+    </Section>
+    <Section SectionName=""2"" Title=""Hidden"" IsChecked=""False"" Description="""">
+      <Check CheckName=""Hidden Views"" IsModelCheck=""True"" CheckType=""ViewsWithHiddenElements"" IsInitialized=""True"" />
+    </Section>
+  </Heading>
+  <Heading HeadingText=""Empty"" Description="""" />
+</MCSettings>";
+
+        static string TempFile(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "rmc-configure-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, name);
+        }
+
+        static ConfigurationVM Load()
+        {
+            sharedData.InitializeLogging(true);
+            string path = TempFile("Office.xml");
+            File.WriteAllText(path, Xml);
+            ConfigurationVM config = new ConfigurationVM(path);
+            Assert.True(config.HasRead);
+            return config;
+        }
+
+        [Fact]
+        public void OpenChoosesTheSampleATemplateFolderConfigurationOrABrowsedFile()
+        {
+            sharedData.InitializeLogging(true);
+            OpenVM open = new OpenVM();
+            Assert.Equal(sharedData.SetupInfo.DefaultConfig, open.ConfigToLoad);
+            Assert.DoesNotContain("DefaultConfig.xml", open.LocalConfigs);
+
+            open.SelectedLocal = "Office.xml";
+            Assert.Equal(Path.Combine(sharedData.SetupInfo.TemplateFolder, "Office.xml"), open.ConfigToLoad);
+
+            string browsed = TempFile("Other.xml");
+            open.NewPath = browsed;
+            Assert.True(open.OpenNew);
+            Assert.Equal(browsed, open.ConfigToLoad);
+
+            open.UseDefaultConfig = true;
+            Assert.Equal(Path.Combine(sharedData.SetupInfo.TemplateFolder, "Office.xml"), open.ConfigToLoad);
+        }
+
+        [Fact]
+        public void SummaryHtmlHoldsSummaryHeadingsSectionsAndActiveChecks()
+        {
+            ConfigurationVM config = Load();
+            HTMLInterface html = new HTMLInterface();
+            Assert.False(html.ReadErrorSummary);
+
+            string summary = html.GenerateSummary(config);
+
+            Assert.Contains("<h2>Model</h2>", summary);
+            Assert.Contains("<h3>1 - Walls</h3>", summary);
+            Assert.Contains("<h3>2 - Hidden</h3>", summary);
+            Assert.Contains("<h4>Wall Marks</h4>", summary);
+            Assert.DoesNotContain("Hidden Views", summary);
+            Assert.DoesNotContain("Empty", summary);
+        }
+
+        [Fact]
+        public void EditsThroughTheViewModelsAreSaved()
+        {
+            ConfigurationVM config = Load();
+            CheckVM check = config.Headings[0].Sections[0].Checks[0];
+            check.Name = "Wall Mark Prefix";
+            FilterVM mark = check.Filters[1];
+            mark.Value = "EW-";
+            check.MoveFilter(mark, true);
+            Assert.True(config.Dirty);
+
+            string savedPath = TempFile("Saved.xml");
+            Exception ex;
+            Assert.True(config.Save(out ex, savedPath));
+            Assert.Equal(savedPath, config.FilePath);
+            Assert.False(config.Dirty);
+
+            XmlDocument saved = new XmlDocument();
+            saved.Load(savedPath);
+            XmlElement savedCheck = (XmlElement)saved.GetElementsByTagName("Check")[0];
+            Assert.Equal("Wall Mark Prefix", savedCheck.GetAttribute("CheckName"));
+            var filters = savedCheck.GetElementsByTagName("Filter").Cast<XmlElement>().ToList();
+            Assert.Equal(new[] { "Mark", "OST_Walls" }, filters.Select(f => f.GetAttribute("Property")));
+            Assert.Equal("EW-", filters[0].GetAttribute("Value"));
+        }
+    }
+}
