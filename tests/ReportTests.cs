@@ -1,0 +1,179 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using DORRENO.Revit.ModelChecker.MCCommon;
+using Xunit;
+
+namespace RMC.Tests
+{
+    public class ReportTests
+    {
+        const string Config = "/configs/Office.mck";
+        const string Date = "1 May 2024 - 10:00";
+
+        static SectionVM Section(HeadingVM heading, string name, string title)
+        {
+            SectionVM section = new SectionVM(heading) { Name = name, Title = title, Description = title + " rules" };
+            heading.AddSection(section);
+            return section;
+        }
+
+        // Tower: two passes, a failure, an error and a reporting result; Annex: a second file for the tabs.
+        static ReportDialogVM StoredAndReadBack()
+        {
+            sharedData.InitializeLogging(false);
+            CheckResultVM tower = new CheckResultVM("/projects/Tower.rvt", Config, Date);
+            HeadingVM heading = new HeadingVM("Model Health", null, "");
+            tower.Headings.Add(heading);
+            Section(heading, "1.1", "Levels");
+            Section(heading, "1.2", "Grids");
+            Section(heading, "1.3", "Walls").AddFailure(new ElementData { ID = "1234", CategoryName = "Walls", FamilyName = "Basic Wall", TypeName = "Generic <200mm>" }, "Wall height is below 2,4 m – too low.", true);
+            SectionVM error = Section(heading, "1.4", "Rooms");
+            error.HasError = true;
+            error.ErrorMessage = "Parameter 'Department' is missing.";
+            ReportingResultVM warnings = new ReportingResultVM("Warnings", "Warnings of the model");
+            FileResultVM file = new FileResultVM("/projects/Tower.rvt", FileResultVM.FileTypeEnum.Primary, true) { ShowCountColumn = true };
+            file.AddListItem(new ElementReportVM("Room is not enclosed", 55, 3, true));
+            file.AddListItem(new ElementReportVM("Walls overlap", 66, 2, true));
+            warnings.AddResult(file);
+            warnings.GetTotalCount();
+            Section(heading, "1.5", "Warnings").AddResult(warnings);
+
+            CheckResultVM annex = new CheckResultVM("/projects/Annex.rvt", Config, Date);
+            annex.Headings.Add(new HeadingVM("Model Health", null, ""));
+
+            ReportDialogVM dialog = new ReportDialogVM();
+            dialog.AddResult(tower);
+            dialog.AddResult(annex);
+            return XmlInterface.ReadXML(XmlInterface.GenerateXML(dialog));
+        }
+
+        [Fact]
+        public void ReportOfAStoredRunHoldsEveryResultFailureAndListItem()
+        {
+            ReportDialogVM read = StoredAndReadBack();
+            HTMLInterface ht = new HTMLInterface();
+            Assert.False(ht.ReadErrorReport, ht.ReadExceptionReport?.ToString());
+
+            CheckResultVM tower = read.Results[0];
+            string html = ht.GenerateReport(tower, ht.GenerateTab(tower, true) + ht.GenerateTab(read.Results[1], false));
+
+            Assert.Contains("/projects/Tower.rvt", html);
+            Assert.Contains(Date, html);
+            Assert.Contains(Config, html);
+            Assert.Contains("67%", html); // 2 of 3: errors and reports do not count
+            Assert.Contains("2/3 PASS", html);
+            Assert.Equal(2, Regex.Matches(html, "Result: Pass").Count);
+            Assert.Contains("Result: Fail", html);
+            Assert.Contains("Result: Error", html);
+            Assert.Contains("Result: Report", html);
+            Assert.Contains(WebUtility.HtmlEncode("Parameter 'Department' is missing."), html);
+            Assert.Contains("1234: Walls : Basic Wall : Generic &lt;200mm&gt;", html);
+            Assert.DoesNotContain("<200mm>", html);
+            Assert.Contains("Wall height is below 2,4 m – too low.", html);
+            Assert.Contains("Room is not enclosed (3)", html);
+            Assert.Contains("Walls overlap (2)", html);
+            Assert.Contains("Total: 5", html);
+        }
+
+        [Fact]
+        public void TabsMarkOnlyTheActiveFileAndLinkTheOthers()
+        {
+            ReportDialogVM read = StoredAndReadBack();
+            HTMLInterface ht = new HTMLInterface();
+
+            string active = ht.GenerateTab(read.Results[0], true);
+            string other = ht.GenerateTab(read.Results[1], false);
+
+            Assert.Contains("class=\"active\"", active);
+            Assert.Contains("Tower", active);
+            Assert.DoesNotContain("href", active);
+            Assert.DoesNotContain("active", other);
+            Assert.Contains("href=\"Annex.html\"", other);
+        }
+
+        [Fact]
+        public void ClipboardOffsetsPointAtTheHtmlAndTheBody()
+        {
+            ReportDialogVM read = StoredAndReadBack();
+            HTMLInterface ht = new HTMLInterface();
+            string html = ht.GenerateReport(read.Results[0], "");
+
+            byte[] clip = Encoding.UTF8.GetBytes(ht.ClipboardHTML(html));
+            string header = Encoding.UTF8.GetString(clip, 0, 200);
+            Func<string, int> offset = name => int.Parse(Regex.Match(header, name + @":(\d{10})").Groups[1].Value);
+            int startHtml = offset("StartHTML"), endHtml = offset("EndHTML");
+            int startFragment = offset("StartFragment"), endFragment = offset("EndFragment");
+
+            Assert.Equal(clip.Length, endHtml);
+            string whole = Encoding.UTF8.GetString(clip, startHtml, endHtml - startHtml);
+            Assert.StartsWith("<!DOCTYPE html>", whole);
+            Assert.EndsWith("</html>", whole.TrimEnd());
+            Assert.EndsWith("<!--StartFragment-->", Encoding.UTF8.GetString(clip, 0, startFragment));
+            Assert.StartsWith("<!--EndFragment--></body>", Encoding.UTF8.GetString(clip, endFragment, clip.Length - endFragment));
+            string body = html.Substring(html.IndexOf("<body>") + 6, html.IndexOf("</body>") - html.IndexOf("<body>") - 6);
+            Assert.Equal(body, Encoding.UTF8.GetString(clip, startFragment, endFragment - startFragment));
+        }
+
+        [Fact]
+        public void SavedFileHoldsTheHtmlAndAFailedSaveLeavesNoFile()
+        {
+            sharedData.InitializeLogging(false);
+            string dir = Path.Combine(Path.GetTempPath(), "rmc-html-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            HTMLInterface ht = new HTMLInterface();
+
+            ht.SaveFile("<p>Höhe</p>", Path.Combine(dir, "Tower.html"));
+            Assert.Equal("<p>Höhe</p>", File.ReadAllText(Path.Combine(dir, "Tower.html")));
+
+            string missing = Path.Combine(dir, "missing", "Annex.html");
+            ht.SaveFile("<p/>", missing);
+            Assert.False(File.Exists(missing));
+        }
+
+        [Fact]
+        public void TextThatIsNotXmlGivesNoReport()
+        {
+            Assert.Null(XmlInterface.ReadXML(""));
+            Assert.Null(XmlInterface.ReadXML("Model Checker report"));
+        }
+
+        [Fact]
+        public void SummaryListsSectionsAndOnlyTheActiveChecksWithTheirFilters()
+        {
+            sharedData.InitializeLogging(true);
+            string path = Path.Combine(Path.GetTempPath(), "rmc-summary-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(path, @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<MCSettings AllowRequired=""True"" Name=""Office &amp; Co"" SampleModel="""">
+  <Heading HeadingText=""Model"" Description=""Model health"">
+    <Section SectionName=""1"" Title=""Walls"" IsChecked=""True"" Description=""Wall rules"">
+      <Check CheckName=""Wall Marks"" IsModelCheck=""False"" Description=""Walls need marks"" ShowList=""True"" FailureMessage=""No mark"" FailureCondition=""ReportElements"" CheckType=""Custom"" IsRequired=""False"" IsInitialized=""True"">
+        <Filter Operator=""And"" Category=""Category"" Property=""OST_Walls"" Condition=""Included"" Value=""True"" Unit=""None"" UnitClass=""None"" FieldTitle="""" UserDefined=""False"" Validation=""None"" />
+        <Filter Operator=""Or"" Category=""Parameter"" Property=""Mark"" Condition=""DoesNotContain"" Value=""W-"" Unit=""None"" UnitClass=""None"" FieldTitle="""" UserDefined=""False"" Validation=""None"" />
+      </Check>
+    </Section>
+    <Section SectionName=""2"" Title=""Views"" IsChecked=""False"" Description=""View rules"">
+      <Check CheckName=""Hidden Elements"" IsModelCheck=""True"" Description=""Hidden"" ShowList=""True"" FailureMessage="""" FailureCondition=""ReportElements"" CheckType=""ViewsWithHiddenElements"" IsRequired=""False"" IsInitialized=""True"" />
+    </Section>
+  </Heading>
+</MCSettings>");
+            ConfigurationVM config = new ConfigurationVM(path);
+            HTMLInterface ht = new HTMLInterface();
+            Assert.False(ht.ReadErrorSummary, ht.ReadExceptionSummary?.ToString());
+
+            string html = ht.GenerateSummary(config);
+
+            Assert.Contains("Office &amp; Co | Settings Summary", html);
+            Assert.Contains("1 - Walls", html);
+            Assert.Contains("2 - Views", html);
+            Assert.Contains("Wall Marks", html);
+            Assert.DoesNotContain("Hidden Elements", html);
+            var filters = config.Headings[0].Sections[0].Checks[0].Filters;
+            Assert.Contains("<li>" + WebUtility.HtmlEncode(filters[0].DisplayText) + "</li>", html);
+            Assert.Contains("<li>Or " + WebUtility.HtmlEncode(filters[1].DisplayText) + "</li>", html);
+        }
+    }
+}
