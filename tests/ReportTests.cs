@@ -146,17 +146,16 @@ namespace RMC.Tests
         {
             sharedData.InitializeLogging(true);
             string path = Path.Combine(Path.GetTempPath(), "rmc-summary-" + Guid.NewGuid().ToString("N") + ".xml");
-            File.WriteAllText(path, @"<?xml version=""1.0"" encoding=""UTF-8""?>
-<MCSettings AllowRequired=""True"" Name=""Office &amp; Co"" SampleModel="""">
-  <Heading HeadingText=""Model"" Description=""Model health"">
-    <Section SectionName=""1"" Title=""Walls"" IsChecked=""True"" Description=""Wall rules"">
-      <Check CheckName=""Wall Marks"" IsModelCheck=""False"" Description=""Walls need marks"" ShowList=""True"" FailureMessage=""No mark"" FailureCondition=""ReportElements"" CheckType=""Custom"" IsRequired=""False"" IsInitialized=""True"">
-        <Filter Operator=""And"" Category=""Category"" Property=""OST_Walls"" Condition=""Included"" Value=""True"" Unit=""None"" UnitClass=""None"" FieldTitle="""" UserDefined=""False"" Validation=""None"" />
-        <Filter Operator=""Or"" Category=""Parameter"" Property=""Mark"" Condition=""DoesNotContain"" Value=""W-"" Unit=""None"" UnitClass=""None"" FieldTitle="""" UserDefined=""False"" Validation=""None"" />
+            File.WriteAllText(path, @"<MCSettings Name=""Office &amp; Co"">
+  <Heading HeadingText=""Model"">
+    <Section SectionName=""1"" Title=""Walls"" IsChecked=""True"">
+      <Check CheckName=""Wall Marks"" CheckType=""Custom"">
+        <Filter Operator=""And"" Category=""Category"" Property=""OST_Walls"" Condition=""Included"" Value=""True"" />
+        <Filter Operator=""Or"" Category=""Parameter"" Property=""Mark"" Condition=""DoesNotContain"" Value=""W-"" />
       </Check>
     </Section>
-    <Section SectionName=""2"" Title=""Views"" IsChecked=""False"" Description=""View rules"">
-      <Check CheckName=""Hidden Elements"" IsModelCheck=""True"" Description=""Hidden"" ShowList=""True"" FailureMessage="""" FailureCondition=""ReportElements"" CheckType=""ViewsWithHiddenElements"" IsRequired=""False"" IsInitialized=""True"" />
+    <Section SectionName=""2"" Title=""Views"" IsChecked=""False"">
+      <Check CheckName=""Hidden Elements"" CheckType=""ViewsWithHiddenElements"" />
     </Section>
   </Heading>
 </MCSettings>");
