@@ -119,7 +119,8 @@ namespace Autodesk.Revit.DB
         public ElementId GetTypeId() { return typeId; }
         public ElementId ChangeTypeId(ElementId typeId) { this.typeId = typeId; return typeId; }
 
-        /// <summary>Stored parameters, then the built-in ones Revit derives from the element's state.</summary>
+        /// <summary>Stored parameters, then the built-in ones Revit derives from the element's state
+        /// (phases and design option of placed elements, the sheet number of a view).</summary>
         public ParameterSet Parameters { get { return new ParameterSet(parameters.Concat(DerivedParameters())); } }
         public Parameter get_Parameter(BuiltInParameter parameterId)
         {
@@ -137,7 +138,7 @@ namespace Autodesk.Revit.DB
 
         IEnumerable<Parameter> DerivedParameters()
         {
-            if (!(this is ElementType) && Category != null)
+            if (!(this is ElementType) && Location != null)  // placed model elements carry phases and design options
             {
                 yield return new Parameter(BuiltInParameter.PHASE_CREATED, "Phase Created", StorageType.ElementId, () => CreatedPhaseId) { Element = this };
                 yield return new Parameter(BuiltInParameter.PHASE_DEMOLISHED, "Phase Demolished", StorageType.ElementId, () => DemolishedPhaseId) { Element = this };
