@@ -18,7 +18,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
 
                 //Create a blank file result for the file.
                 decimal totalSize = 0;
-                FileResultVM fi = new FileResultVM(RevDoc.PathName, FileResultVM.FileTypeEnum.CurrentFile, false);
+                FileResultVM fi = new FileResultVM(RevDoc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
                 String resultOutput;
                 if (File.Exists(RevDoc.PathName))
@@ -61,7 +61,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 //purpose. Then add them to the report. First, create a blank file result for
                 //the current file.
                 List<Element> purgableEls = ObjectRetrieval.GetPurgableElements(RevDoc);
-                FileResultVM f = new FileResultVM(RevDoc.PathName, FileResultVM.FileTypeEnum.CurrentFile, false);
+                FileResultVM f = new FileResultVM(RevDoc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
                 //Add each purgable element to the file result
                 foreach (Element pe in purgableEls)
@@ -101,7 +101,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 IList<FailureMessage> fails = pa.ExecuteAllRules(revDoc);
 
                 //Create a result and add items as necessary
-                FileResultVM fi = new FileResultVM(revDoc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+                FileResultVM fi = new FileResultVM(revDoc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
                 //Add all failure messages to the report as list items
                 foreach (FailureMessage fm in fails)

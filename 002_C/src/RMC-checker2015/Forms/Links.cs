@@ -20,7 +20,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 List<Element> rasters = ObjectRetrieval.GetAllByCategory(BuiltInCategory.OST_RasterImages, ObjectRetrieval.ObjectHeirarchy.InstanceOnly, Doc, false, true, ObjectRetrieval.ViewOption.Any);
 
                 //Create a result and add items as necessary
-                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
                 //Add an element item for each raster image to the raster result
                 foreach (Element el in rasters)

@@ -14,7 +14,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             ReportingResultVM ret = new ReportingResultVM(ck.Name, ck.Description);
 
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
             //Report the project information parameters if the object exists.
             if (Doc.ProjectInformation == null)
@@ -68,7 +68,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             List<DesignOption> dops = ObjectRetrieval.GetByClass(typeof(DesignOption), Doc).OrderBy(x => x.Name).Cast<DesignOption>().ToList(); ;
             
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
             //Add each typeid and typename to the report
             foreach (DesignOption m in dops)
@@ -114,7 +114,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             cats = cats.OrderBy(x => x.Name).ToList();
 
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
             //Add each category and its subcategories to the report
             foreach (Category c in cats)
@@ -147,7 +147,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             List<GraphicsStyle> styles = ObjectRetrieval.GetByClass(typeof(GraphicsStyle), Doc).Cast<GraphicsStyle>().Where(x => GetTopCateogory(x) == BuiltInCategory.OST_Lines).Where(x => !ExcludeLineStyle(x.Name)).OrderBy(x => x.Name).Distinct().ToList(); ;
 
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
             //Add each style name once to the report
             List<string> scanned = new List<string>();
@@ -213,7 +213,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             ReportingResultVM ret = new ReportingResultVM(ck.Name, ck.Description);
 
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, false);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
             //Evaluate the area/volume computation state and provide the result
             AreaVolumeSettings rs = AreaVolumeSettings.GetAreaVolumeSettings(Doc);
@@ -245,7 +245,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             List<Element> styles = ObjectRetrieval.GetByClass(typeof(AreaScheme), Doc);
 
             //Create a result and add items as necessary
-            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, false);
+            FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
             //Add each area scheme to the report
             foreach (Element g in styles)

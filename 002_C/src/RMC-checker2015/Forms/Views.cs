@@ -20,7 +20,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 List<View> views2 = views.Where(x => x.get_Parameter(BuiltInParameter.VIEWPORT_SHEET_NUMBER).AsString() == null).ToList();
 
                 //Create a result and add items as necessary
-                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, false);
+                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
                 foreach (View vv in views2)
                 {
                     fi.AddListItem(new ElementReportVM(sharedRevit.GetViewName(vv), vv.Id.IntegerValue, 1, false));
@@ -54,7 +54,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 List<Element> Els = ObjectRetrieval.GetAllPlacedInstances(Doc, ObjectRetrieval.CurveOption.Any, true, true, true, false);
 
                 //Create a result and add items as necessary
-                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.CurrentFile, true);
+                FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
                 foreach (View v in views)
                 {
                     int count = Els.Where(x => x.IsHidden(v)).Count();

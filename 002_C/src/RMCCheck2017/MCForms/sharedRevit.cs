@@ -92,7 +92,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
             switch (flt.Condition)
             {
-                case FilterVM.Conditions.Is:
+                case FilterVM.Conditions.Equal:
                     if (param != null)
                     {
                         if (param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) == Math.Round(Double.Parse(flt.Value), 5))
@@ -107,35 +107,35 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     else
                     { return false; }
-                case FilterVM.Conditions.IsNotEqualTo:
+                case FilterVM.Conditions.NotEqual:
                     return (param != null && ((param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) != Math.Round(Double.Parse(flt.Value), 5)) || (param.StorageType != StorageType.Double && paramTxt != flt.Value) && !boolConversion));
-                case FilterVM.Conditions.IsGreaterthan:
+                case FilterVM.Conditions.GreaterThan:
                     return (param != null && Math.Round(Double.Parse(paramTxt), 5) > Math.Round(Double.Parse(flt.Value), 5));
-                case FilterVM.Conditions.IsLessThan:
+                case FilterVM.Conditions.LessThan:
                     return (param != null && Math.Round(Double.Parse(paramTxt), 5) < Math.Round(Double.Parse(flt.Value), 5));
-                case FilterVM.Conditions.IsGreaterthanEQT:
+                case FilterVM.Conditions.GreaterOrEqual:
                     return (param != null && Math.Round(Double.Parse(paramTxt), 5) >= Math.Round(Double.Parse(flt.Value), 5));
-                case FilterVM.Conditions.IsLessThanEQT:
+                case FilterVM.Conditions.LessOrEqual:
                     return (param != null && Math.Round(Double.Parse(paramTxt), 5) <= Math.Round(Double.Parse(flt.Value), 5));
-                case FilterVM.Conditions.IsLikeString:
+                case FilterVM.Conditions.Contains:
                     return (param != null && paramTxt.Contains(flt.Value));
-                case FilterVM.Conditions.IsNotLikeString:
+                case FilterVM.Conditions.DoesNotContain:
                     return (param != null && !paramTxt.Contains(flt.Value));
-                case FilterVM.Conditions.Exists:
+                case FilterVM.Conditions.Defined:
                     return (param != null && flt.Value.ToLower() == "true") || (param == null && flt.Value.ToLower() == "false");
-                case FilterVM.Conditions.NotExists:
+                case FilterVM.Conditions.Undefined:
                     return (param == null && flt.Value.ToLower() == "true") || (param != null && flt.Value.ToLower() == "false");
-                case FilterVM.Conditions.IsNotBlank:
+                case FilterVM.Conditions.HasValue:
                     return (param != null && ((flt.Value.ToLower() == "true" && !string.IsNullOrEmpty(GetParamValue(param, false, false, doc))) || (flt.Value.ToLower() == "false" && string.IsNullOrEmpty(GetParamValue(param, false, false, doc)))));
-                case FilterVM.Conditions.IsBlank:
+                case FilterVM.Conditions.HasNoValue:
                     return (param != null && ((flt.Value.ToLower() == "true" && string.IsNullOrEmpty(GetParamValue(param, false, false, doc))) || (flt.Value.ToLower() == "false" && !string.IsNullOrEmpty(GetParamValue(param, false, false, doc)))));
-                case FilterVM.Conditions.IsLikeRegex:
+                case FilterVM.Conditions.Matches:
                     rex = new Regex(flt.Value);
                     return (param != null && rex.IsMatch(paramTxt));
-                case FilterVM.Conditions.IsEqualTo:
+                case FilterVM.Conditions.MatchesParameter:
                     param2 = GetParameter(flt.Value, e);
                     return (param != null && param2 != null && GetParamValue(param, false, false, doc) == GetParamValue(param2, false, false, doc));
-                case FilterVM.Conditions.IsNotEqualToParam:
+                case FilterVM.Conditions.DoesNotMatchParameter:
                     param2 = GetParameter(flt.Value, e);
                     return (param != null && param2 != null && GetParamValue(param, false, false, doc) != GetParamValue(param2, false, false, doc));
                 default:

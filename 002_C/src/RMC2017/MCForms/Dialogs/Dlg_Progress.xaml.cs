@@ -253,7 +253,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                     if (ck.IsModelCheck)
                     {
-                        var frv = new FileResultVM(RevitDoc.PathName, FileResultVM.FileTypeEnum.Standard, ck.ShowList);
+                        var frv = new FileResultVM(RevitDoc.PathName, FileResultVM.FileTypeEnum.Primary, ck.ShowList);
                         foreach (var e in elems)
                         {
                             var ert = new ElementReportVM(sharedRevit.GetElementDisplayName(e, RevitDoc), e.Id.IntegerValue, 1, e.Location != null);
@@ -273,7 +273,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                     s.AddFailure(ck.FailureMessage);
                                 }
                                 break;
-                            case CheckVM.FailureConditions.HasElements:
+                            case CheckVM.FailureConditions.ReportElements:
                                 foreach (var e in elems)
                                 {
                                     bool showLink = true;
@@ -337,7 +337,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 {
                     switch (ck.SelectedCheck.CheckType)
                     {
-                        case CheckVM.CheckTypes.AreaSchemes:
+                        case CheckVM.CheckTypes.AreaSpaceSchemes:
                             Overall.Settings.AreaSchemes(ck, RevitDoc, s);
                             break;
                         case CheckVM.CheckTypes.DesignOptions:
@@ -358,7 +358,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         case CheckVM.CheckTypes.RasterImages:
                             Overall.Links.RasterImages(ck, RevitDoc, s);
                             break;
-                        case CheckVM.CheckTypes.Purge:
+                        case CheckVM.CheckTypes.UnusedElements:
                             Overall.General.Purge(ck, RevitDoc, s);
                             break;
                         case CheckVM.CheckTypes.ViewsNotOnSheets:
@@ -367,10 +367,10 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         case CheckVM.CheckTypes.ViewsWithHiddenElements:
                             Overall.Views.ViewsHiddenElements(ck, RevitDoc, s);
                             break;
-                        case CheckVM.CheckTypes.AreaComputation:
+                        case CheckVM.CheckTypes.VolumeComputations:
                             Overall.Settings.AreaComputation(ck, RevitDoc, s);
                             break;
-                        case CheckVM.CheckTypes.Warnings:
+                        case CheckVM.CheckTypes.WarningCount:
                             Overall.General.Warnings(ck, RevitDoc, s);
                             break;
                         case CheckVM.CheckTypes.Worksets:
@@ -425,7 +425,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                     return new ElementMulticategoryFilter(ccd);
                                 }
                                 break;
-                            case FilterVM.Conditions.NotContains:
+                            case FilterVM.Conditions.DoesNotContain:
                                 var cce = RevDoc.Settings.Categories.Cast<Category>().Where(x => !x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
                                 if (cce != null && cce.Count > 0)
                                 {
@@ -466,7 +466,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 return new LogicalOrFilter(dop1ls);
                             }
                             break;
-                        case FilterVM.Conditions.NotContains:
+                        case FilterVM.Conditions.DoesNotContain:
                             List<ElementFilter> dop1lx = new List<ElementFilter>();
                             foreach (var dop1x in ddo.Where(x => !x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
                             {
@@ -478,7 +478,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             }
                             break;
 
-                        case FilterVM.Conditions.IsDefined:
+                        case FilterVM.Conditions.Defined:
                             List<ElementFilter> ddo2ls = new List<ElementFilter>();
                             foreach (var dop1x in ddo)
                             {
@@ -489,7 +489,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 return new LogicalOrFilter(ddo2ls);
                             }
                             break;
-                        case FilterVM.Conditions.IsNotDefined:
+                        case FilterVM.Conditions.Undefined:
                             var parameterId = new ElementId((BuiltInParameter)(-1013201));
                             var valueProvider = new ParameterValueProvider(parameterId);
                             var evaluator = new FilterNumericEquals();
@@ -511,7 +511,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                     break;
 
-                case FilterVM.Categories.DetailLevel:
+                case FilterVM.Categories.Family:
                     if (flt.Property == "Is In-Place")
                     {
                         return null;
@@ -530,7 +530,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     {
                         DLElems = LElems.Where(x => x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
-                    else if (flt.Condition == FilterVM.Conditions.NotContains)
+                    else if (flt.Condition == FilterVM.Conditions.DoesNotContain)
                     {
                         DLElems = LElems.Where(x => !x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
@@ -563,7 +563,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     break;
 
-                case FilterVM.Categories.IsElementType:
+                case FilterVM.Categories.TypeOrInstance:
                     bool fisym = bool.Parse(flt.Value);
                     if (fisym)
                     {
@@ -590,17 +590,17 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             case FilterVM.Conditions.Contains:
                                 filteredLevels = LLevels.Where(x => x.Name.Contains(flt.Value)).Cast<Level>().ToList();
                                 break;
-                            case FilterVM.Conditions.NotContains:
+                            case FilterVM.Conditions.DoesNotContain:
                                 filteredLevels = LLevels.Where(x => !x.Name.Contains(flt.Value)).Cast<Level>().ToList();
                                 break;
                             case FilterVM.Conditions.Matches:
                                 var re = new Regex(flt.Value);
                                 filteredLevels = LLevels.Where(x => re.IsMatch(x.Name)).Cast<Level>().ToList();
                                 break;
-                            case FilterVM.Conditions.IsDefined:
+                            case FilterVM.Conditions.Defined:
                                 filteredLevels = LLevels;
                                 break;
-                            case FilterVM.Conditions.IsNotDefined:
+                            case FilterVM.Conditions.Undefined:
                                 var parameterId = new ElementId((BuiltInParameter)(-1001952));
                                 var valueProvider = new ParameterValueProvider(parameterId);
                                 var evaluator = new FilterNumericEquals();
@@ -624,10 +624,10 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             case FilterVM.Conditions.LessThan:
                                 filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).Cast<Level>().ToList();
                                 break;
-                            case FilterVM.Conditions.GreaterEqual:
+                            case FilterVM.Conditions.GreaterOrEqual:
                                 filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).Cast<Level>().ToList();
                                 break;
-                            case FilterVM.Conditions.LessEqual:
+                            case FilterVM.Conditions.LessOrEqual:
                                 filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).Cast<Level>().ToList();
                                 break;
                         }
@@ -674,7 +674,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.Room:
-                case FilterVM.Categories.Area:
+                case FilterVM.Categories.Space:
                 case FilterVM.Categories.Parameter:
                 case FilterVM.Categories.API_ParameterSetting:
                 case FilterVM.Categories.Redundant:
@@ -698,13 +698,13 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         case FilterVM.Conditions.Contains:
                             phr = ph.Where(x => x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
                             break;
-                        case FilterVM.Conditions.NotContains:
+                        case FilterVM.Conditions.DoesNotContain:
                             phr = ph.Where(x => !x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
                             break;
-                        case FilterVM.Conditions.IsDefined:
+                        case FilterVM.Conditions.Defined:
                             phr = ph;
                             break;
-                        case FilterVM.Conditions.IsNotDefined:
+                        case FilterVM.Conditions.Undefined:
                             var parameterId = new ElementId(BuiltInParameter.PHASE_CREATED);
                             var valueProvider = new ParameterValueProvider(parameterId);
                             var evaluator = new FilterNumericEquals();
@@ -754,7 +754,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     break;
 
-                case FilterVM.Categories.SpecialPhaseStatus:
+                case FilterVM.Categories.PhaseStatus:
                     var thePhase = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().FirstOrDefault(x => x.Name == flt.Property);
                     ElementFilter vfilter = null;
                     if (thePhase == null)
@@ -803,12 +803,12 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         case FilterVM.Conditions.Contains:
                             filteredViewList = viewList.Where(x => x.Name.Contains(flt.Value)).Cast<View>().ToList();
                             break;
-                        case FilterVM.Conditions.NotContains:
+                        case FilterVM.Conditions.DoesNotContain:
                             filteredViewList = viewList.Where(x => !x.Name.Contains(flt.Value)).Cast<View>().ToList();
                             break;
-                        case FilterVM.Conditions.IsDefined:
+                        case FilterVM.Conditions.Defined:
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId, true);
-                        case FilterVM.Conditions.IsNotDefined:
+                        case FilterVM.Conditions.Undefined:
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
@@ -863,7 +863,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             wfp = wp.Where(x => x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
                             break;
 
-                        case FilterVM.Conditions.NotContains:
+                        case FilterVM.Conditions.DoesNotContain:
                             wfp = wp.Where(x => !x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
                             break;
 
@@ -924,7 +924,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     break;
 
-                case FilterVM.Categories.ClassTypeIdentifier:
+                case FilterVM.Categories.APIType:
                     try
                     {
                         var cla = typeof(Autodesk.Revit.DB.Element).Assembly.GetType(flt.Value);
@@ -1013,7 +1013,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 foreach (var currFilter in groups.SubGroups)
                 {
                     List<ElementFilter> proRevFilter = new List<ElementFilter>();
-                    var pro = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Inclusion).ToList();
+                    var pro = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Included).ToList();
                     var inclusionCategory = GetInclusionFilter(RevitDoc, pro);
                     if (inclusionCategory != null)
                     {
@@ -1050,7 +1050,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
 
                     //In Place Filters
-                    if (!ProcessInPlaceFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.DetailLevel && x.Property == "Is In-Place"), RevitDoc))
+                    if (!ProcessInPlaceFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Family && x.Property == "Is In-Place"), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply In-Place filters";
@@ -1071,7 +1071,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
 
                     //Spatial Element Filters
-                    if (!ProcessSpatialElementFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Room || x.Category == FilterVM.Categories.Area), RevitDoc))
+                    if (!ProcessSpatialElementFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Room || x.Category == FilterVM.Categories.Space), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply room and/or space filters";
@@ -1099,7 +1099,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
 
                     //Host Parameter Filters
-                    if (!ProcessHostParameterFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.API_HostParameterSetting), RevitDoc))
+                    if (!ProcessHostParameterFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.HostParameter), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply host parameter filters";
@@ -1234,7 +1234,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             var keepTypesContains = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesContains.Contains(x.Id) || keepTypesContains.Contains(x.GetTypeId())).ToList();
                             break;
-                        case FilterVM.Conditions.NotContains:
+                        case FilterVM.Conditions.DoesNotContain:
                             var removeTypesNotContain = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotContain.Contains(x.Id) && !removeTypesNotContain.Contains(x.GetTypeId())).ToList();
                             break;
@@ -1420,7 +1420,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 spatElem = e is FamilyInstance ? (e as FamilyInstance).Room : null;
                                 break;
 
-                            case FilterVM.Categories.Area:
+                            case FilterVM.Categories.Space:
                                 spatElem = e is FamilyInstance ? (e as FamilyInstance).Space : null;
                                 break;
                         }
@@ -1458,21 +1458,21 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                         }
                                         break;
 
-                                    case FilterVM.Conditions.NotContains:
+                                    case FilterVM.Conditions.DoesNotContain:
                                         if (spatElem != null && !valu.Contains(f.Value))
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
-                                    case FilterVM.Conditions.IsDefined:
+                                    case FilterVM.Conditions.Defined:
                                         if ((f.Value == "True" && spatElem != null && !string.IsNullOrEmpty(valu)) || (f.Value == "False" && (spatElem == null || string.IsNullOrEmpty(valu))))
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
-                                    case FilterVM.Conditions.IsNotDefined:
+                                    case FilterVM.Conditions.Undefined:
                                         if ((f.Value == "True" && (spatElem == null || string.IsNullOrEmpty(valu))) || (f.Value == "False" && spatElem != null && !string.IsNullOrEmpty(valu)))
                                         {
                                             newElems.Add(e);
@@ -1582,9 +1582,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 break;
 
                             case FilterVM.Conditions.GreaterThan:
-                            case FilterVM.Conditions.GreaterEqual:
+                            case FilterVM.Conditions.GreaterOrEqual:
                             case FilterVM.Conditions.LessThan:
-                            case FilterVM.Conditions.LessEqual:
+                            case FilterVM.Conditions.LessOrEqual:
                                 var valDbl = -1d;
                                 var fltDbl = -1d;
                                 if (pi != null && double.TryParse(value, out valDbl) && double.TryParse(f.Value, out fltDbl))
@@ -1597,11 +1597,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                     {
                                         newElems.Add(e);
                                     }
-                                    else if (f.Condition == FilterVM.Conditions.GreaterEqual && valDbl >= fltDbl)
+                                    else if (f.Condition == FilterVM.Conditions.GreaterOrEqual && valDbl >= fltDbl)
                                     {
                                         newElems.Add(e);
                                     }
-                                    else if (f.Condition == FilterVM.Conditions.LessEqual && valDbl <= fltDbl)
+                                    else if (f.Condition == FilterVM.Conditions.LessOrEqual && valDbl <= fltDbl)
                                     {
                                         newElems.Add(e);
                                     }
@@ -1615,21 +1615,21 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 }
                                 break;
 
-                            case FilterVM.Conditions.NotContains:
+                            case FilterVM.Conditions.DoesNotContain:
                                 if (pi != null && !value.Contains(f.Value))
                                 {
                                     newElems.Add(e);
                                 }
                                 break;
 
-                            case FilterVM.Conditions.IsDefined:
+                            case FilterVM.Conditions.Defined:
                                 if ((pi != null && f.Value.ToLower() == "true") || (pi == null && f.Value.ToLower() == "false"))
                                 {
                                     newElems.Add(e);
                                 }
                                 break;
 
-                            case FilterVM.Conditions.IsNotDefined:
+                            case FilterVM.Conditions.Undefined:
                                 if ((pi == null && f.Value.ToLower() == "true") || (pi != null && f.Value.ToLower() == "false"))
                                 {
                                     newElems.Add(e);

@@ -13,13 +13,13 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             try
             {
                 var retrivedResults = new ReportingResultVM(ck.Name, ck.Description);
-                var newFile = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.FamilyFile, true);
+                var newFile = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
                 if (Doc.IsWorkshared)
                 {
                     foreach (Workset w in ObjectRetrieval.GetWorksets(Doc))
                     {
-                        ElementReportVM newElem = new ElementReportVM(w.Name, w.Id.IntegerValue, ElementReportVM.ErrorLevel.Low, false);
+                        ElementReportVM newElem = new ElementReportVM(w.Name, w.Id.IntegerValue, 1, false);
                         newFile.AddListItem(newElem);
                     }
                 }
@@ -46,7 +46,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             try
             {
                 var retrivedResults = new ReportingResultVM(ck.Name, ck.Description);
-                var newFile = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.FamilyFile, true);
+                var newFile = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
                 if (Doc.IsWorkshared)
                 {
@@ -61,7 +61,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                             if (!e.Category.Name.ToLower().Contains("analytical"))
                             {
 
-                                ElementReportVM newElem = new ElementReportVM(sharedRevit.GetElementDisplayName(e, Doc), e.Id.IntegerValue, ElementReportVM.ErrorLevel.Low, true);
+                                ElementReportVM newElem = new ElementReportVM(sharedRevit.GetElementDisplayName(e, Doc), e.Id.IntegerValue, 1, true);
                                 newFile.AddListItem(newElem);
                             }
                         }
