@@ -44,6 +44,7 @@ namespace Autodesk.Revit.DB
         OST_Sheets = -2003100, OST_ProjectInformation = -2003101, OST_Areas = -2003200, OST_Mass = -2003400,
         OST_MEPSpaces = -2003600, OST_DuctCurves = -2008000, OST_PipeCurves = -2008044, OST_CableTray = -2008130,
         OST_Rebar = -2009000,
+        OST_DetailComponents = -2002000, OST_DuctTerminal = -2008013, OST_CommunicationDevices = -2008081, OST_Sprinklers = -2008099, OST_Conduit = -2008132,
     }
 
     /// <summary>Revit's built-in parameter ids (the numbers are Revit's; the code also casts other numbers).</summary>
@@ -328,6 +329,7 @@ namespace Autodesk.Revit.DB
             { BuiltInCategory.OST_SpecialityEquipment, "Specialty Equipment" }, { BuiltInCategory.OST_MEPSpaces, "Spaces" },
             { BuiltInCategory.OST_DuctCurves, "Ducts" }, { BuiltInCategory.OST_PipeCurves, "Pipes" },
             { BuiltInCategory.OST_CableTray, "Cable Trays" }, { BuiltInCategory.OST_Rebar, "Structural Rebar" },
+            { BuiltInCategory.OST_DetailComponents, "Detail Items" }, { BuiltInCategory.OST_DuctTerminal, "Air Terminals" }, { BuiltInCategory.OST_Conduit, "Conduits" },
         };
         readonly Document document;
 

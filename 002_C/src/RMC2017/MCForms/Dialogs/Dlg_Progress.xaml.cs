@@ -1227,7 +1227,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             elems = elems.Where(x => keepTypesEqual.Contains(x.Id) || keepTypesEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            var removeTypesNotEqual = el2.Where(x => x.Name != f.Value).Select(x => x.Id).ToList();
+                            var removeTypesNotEqual = el2.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotEqual.Contains(x.Id) && !removeTypesNotEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
