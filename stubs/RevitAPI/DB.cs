@@ -391,6 +391,7 @@ namespace Autodesk.Revit.DB
 
         public string PathName { get; }
         public string Title { get { return Path.GetFileNameWithoutExtension(PathName); } }
+        public bool IsFamilyDocument { get { return string.Equals(Path.GetExtension(PathName), ".rfa", StringComparison.OrdinalIgnoreCase); } }
         public Application Application { get; }
         public Settings Settings { get; }
         public ProjectInfo ProjectInformation { get; }
