@@ -40,9 +40,7 @@ namespace RMC.Tests
             Assert.Equal(6, commands.Length);
             Assert.Equal(6, availability.Length);
 
-            // a command whose file is still listed as left out of the build is skipped until it comes in
-            string project = File.ReadAllText(RepositoryFile("002_C", "RMC2017.csproj"));
-            foreach (string name in commands.Where(c => !project.Contains(@"MCCommands\" + c.Split('.').Last() + @".cs""")))
+            foreach (string name in commands)
                 Assert.True(typeof(IExternalCommand).IsAssignableFrom(assembly.GetType(name, true)), name);
             foreach (string name in availability)
                 Assert.True(typeof(IExternalCommandAvailability).IsAssignableFrom(assembly.GetType(name, true)), name);
