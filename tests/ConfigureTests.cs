@@ -65,23 +65,6 @@ namespace RMC.Tests
         }
 
         [Fact]
-        public void SummaryHtmlHoldsSummaryHeadingsSectionsAndActiveChecks()
-        {
-            ConfigurationVM config = Load();
-            HTMLInterface html = new HTMLInterface();
-            Assert.False(html.ReadErrorSummary);
-
-            string summary = html.GenerateSummary(config);
-
-            Assert.Contains("<h2>Model</h2>", summary);
-            Assert.Contains("<h3>1 - Walls</h3>", summary);
-            Assert.Contains("<h3>2 - Hidden</h3>", summary);
-            Assert.Contains("<h4>Wall Marks</h4>", summary);
-            Assert.DoesNotContain("Hidden Views", summary);
-            Assert.DoesNotContain("Empty", summary);
-        }
-
-        [Fact]
         public void EditsThroughTheViewModelsAreSaved()
         {
             ConfigurationVM config = Load();

@@ -158,6 +158,7 @@ namespace RMC.Tests
       <Check CheckName=""Hidden Elements"" CheckType=""ViewsWithHiddenElements"" />
     </Section>
   </Heading>
+  <Heading HeadingText=""Empty"" />
 </MCSettings>");
             ConfigurationVM config = new ConfigurationVM(path);
             HTMLInterface ht = new HTMLInterface();
@@ -170,6 +171,7 @@ namespace RMC.Tests
             Assert.Contains("2 - Views", html);
             Assert.Contains("Wall Marks", html);
             Assert.DoesNotContain("Hidden Elements", html);
+            Assert.DoesNotContain("Empty", html);
             var filters = config.Headings[0].Sections[0].Checks[0].Filters;
             Assert.Contains("<li>" + WebUtility.HtmlEncode(filters[0].DisplayText) + "</li>", html);
             Assert.Contains("<li>Or " + WebUtility.HtmlEncode(filters[1].DisplayText) + "</li>", html);
