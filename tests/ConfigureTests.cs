@@ -20,11 +20,7 @@ namespace RMC.Tests
         <Filter Operator=""And"" Category=""Parameter"" Property=""Mark"" Condition=""DoesNotContain"" Value=""W-"" />
       </Check>
     </Section>
-    <Section SectionName=""2"" Title=""Hidden"" IsChecked=""False"" Description="""">
-      <Check CheckName=""Hidden Views"" IsModelCheck=""True"" CheckType=""ViewsWithHiddenElements"" IsInitialized=""True"" />
-    </Section>
   </Heading>
-  <Heading HeadingText=""Empty"" Description="""" />
 </MCSettings>";
 
         static string TempFile(string name)
