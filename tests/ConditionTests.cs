@@ -48,6 +48,13 @@ namespace RMC.Tests
             Assert.True(Match("Height", FilterVM.Conditions.GreaterOrEqual, "10"));
             Assert.True(Match("Height", FilterVM.Conditions.LessOrEqual, "10.000001"));
             Assert.False(Match("Height", FilterVM.Conditions.LessOrEqual, "9.99"));
+
+            // A unit chosen in the wizard converts the typed number to feet; a Length value already holds feet.
+            bool InUnits(string value, FilterVM.ValidationTypes validation = FilterVM.ValidationTypes.None) => sharedRevit.CheckConditionMatch(wall, new FilterVM(null)
+            { Property = "Width", Condition = FilterVM.Conditions.GreaterOrEqual, Value = value, Unit = UnitConverter.Units.Millimeters, UnitClass = UnitConverter.UnitClasses.Length, Validation = validation }, doc);
+            Assert.True(InUnits("150"));
+            Assert.False(InUnits("300"));
+            Assert.True(InUnits("0.5", FilterVM.ValidationTypes.Length));
         }
 
         [Fact]

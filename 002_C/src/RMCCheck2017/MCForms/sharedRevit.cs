@@ -87,6 +87,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
             bool boolConversion = (paramTxt == "1" && strtrues.Contains(flt.Value.ToLower())) || (paramTxt == "0" && strfalses.Contains(flt.Value.ToLower()));
 
+            Func<double> fltNumber = () => flt.Unit != UnitConverter.Units.None && flt.Validation != FilterVM.ValidationTypes.Length ? UnitConverter.ConvertToDbUnits(Double.Parse(flt.Value), flt.Unit, flt.UnitClass) : Double.Parse(flt.Value);
             Parameter param2 = null;
             Regex rex;
 
@@ -95,7 +96,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case FilterVM.Conditions.Equal:
                     if (param != null)
                     {
-                        if (param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) == Math.Round(Double.Parse(flt.Value), 5))
+                        if (param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) == Math.Round(fltNumber(), 5))
                         { return true; }
                         else
                         {
@@ -108,15 +109,15 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     else
                     { return false; }
                 case FilterVM.Conditions.NotEqual:
-                    return (param != null && ((param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) != Math.Round(Double.Parse(flt.Value), 5)) || (param.StorageType != StorageType.Double && paramTxt != flt.Value) && !boolConversion));
+                    return (param != null && ((param.StorageType == StorageType.Double && Math.Round(Double.Parse(paramTxt), 5) != Math.Round(fltNumber(), 5)) || (param.StorageType != StorageType.Double && paramTxt != flt.Value) && !boolConversion));
                 case FilterVM.Conditions.GreaterThan:
-                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) > Math.Round(Double.Parse(flt.Value), 5));
+                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) > Math.Round(fltNumber(), 5));
                 case FilterVM.Conditions.LessThan:
-                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) < Math.Round(Double.Parse(flt.Value), 5));
+                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) < Math.Round(fltNumber(), 5));
                 case FilterVM.Conditions.GreaterOrEqual:
-                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) >= Math.Round(Double.Parse(flt.Value), 5));
+                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) >= Math.Round(fltNumber(), 5));
                 case FilterVM.Conditions.LessOrEqual:
-                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) <= Math.Round(Double.Parse(flt.Value), 5));
+                    return (param != null && Math.Round(Double.Parse(paramTxt), 5) <= Math.Round(fltNumber(), 5));
                 case FilterVM.Conditions.Contains:
                     return (param != null && paramTxt.Contains(flt.Value));
                 case FilterVM.Conditions.DoesNotContain:

@@ -1033,7 +1033,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (proRevFilter.Count)
                     {
                         case 0:
-                            elem = new List<Element>();
+                            elem = isFirst ? new List<Element>() : inc;
                             break;
                         case 1:
                             elem = new FilteredElementCollector(RevitDoc).WherePasses(proRevFilter[0]).ToList();
