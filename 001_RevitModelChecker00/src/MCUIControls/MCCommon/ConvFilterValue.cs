@@ -14,7 +14,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string inputStr = value as string;
+            string inputStr = System.Convert.ToString(value);
             double decimalFeet;
             if (myFilter == null || myFilter.Validation != FilterVM.ValidationTypes.Length || !double.TryParse(inputStr, out decimalFeet))
             {
@@ -46,7 +46,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             {
                 return Binding.DoNothing;
             }
-            return decimalFeet.ToString();
+            return System.Convert.ChangeType(decimalFeet, targetType);
         }
     }
 }

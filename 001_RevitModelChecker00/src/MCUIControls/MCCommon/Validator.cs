@@ -40,6 +40,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         if (UnitConverter.ValidateDim(inputStr, UnitConverter.UnitTypes.Imperial)) { return new ValidationResult(true, null); }
                         else { return new ValidationResult(false, "Entered text could not be converted to a valid dimension."); }
                     }
+                case FilterVM.ValidationTypes.Boolean:
+                    if (new[] { "yes", "no", "true", "false", "1", "0" }.Contains(inputStr.ToLower())) { return new ValidationResult(true, null); }
+                    else { return new ValidationResult(false, "Entered text could not be converted to a Yes/No value, you may use Yes/No, True/False, or 1/0 notation."); }
                 case FilterVM.ValidationTypes.None:
                     return new ValidationResult(true, null);
                 case FilterVM.ValidationTypes.Numeric:

@@ -229,6 +229,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					}
 					break;
 				case "E210":
+				case "E350":
 					PageParameter pageParameter = this.CurrentPage as PageParameter;
 					if (!pageParameter.UserDefined)
 					{
@@ -242,7 +243,6 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				case "E300":
 				case "E320":
 				case "E340":
-				case "E350":
 				case "E400":
 					FilterVM pageFilter = this.GetFilterForPage(this.CurrentPage)[0];
 					this._buildingCheck.Filters.Add(pageFilter);

@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
+using DORRENO.Revit.ModelChecker.MCCommon;
+using DORRENO.Revit.ModelChecker.MCCommon.ViewModel;
 
 namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 	/// <summary>
@@ -14,6 +17,12 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 			CommandBinding cmdBinding = new CommandBinding(cmdContinue, exec_Continue, avail_Continue);
 			this.CommandBindings.Add(cmdBinding);
 			btn_Continue.Command = cmdContinue;
+
+			// the elevation is entered and shown in the user's units, as a Length filter's value is; LevelHeight keeps decimal feet
+			FilterVM lengthFilter = new FilterVM(null) { Validation = FilterVM.ValidationTypes.Length };
+			Binding b = new Binding("LevelHeight") { Converter = new ConvFilterValue { myFilter = lengthFilter } };
+			b.ValidationRules.Add(new Validator { myFilter = lengthFilter, ValidationStep = ValidationStep.RawProposedValue });
+			tb_Elevation.SetBinding(TextBox.TextProperty, b);
 		}
 
 		private void exec_Continue(object sender, ExecutedRoutedEventArgs e) {
