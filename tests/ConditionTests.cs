@@ -54,7 +54,7 @@ namespace RMC.Tests
             { Property = "Width", Condition = FilterVM.Conditions.GreaterOrEqual, Value = value, Unit = UnitConverter.Units.Millimeters, UnitClass = UnitConverter.UnitClasses.Length, Validation = validation }, doc);
             Assert.True(InUnits("150"));
             Assert.False(InUnits("300"));
-            Assert.True(InUnits("0.5", FilterVM.ValidationTypes.Length));
+            Assert.False(InUnits("0.7", FilterVM.ValidationTypes.Length));
         }
 
         [Fact]
