@@ -79,6 +79,11 @@ namespace RMC.Tests
             source.LoadXml(Xml);
             AssertSameStructure(source.DocumentElement, cfg.GetXml().DocumentElement);
 
+            // the encrypted format (.mck) reads the same configuration
+            ConfigurationVM encrypted = Load("office.mck", RDCryptLib.RDCrypt.Encrypt(Xml, "YOUR-ENCRYPTION-KEY"));
+            Assert.True(encrypted.HasRead, encrypted.ReadException?.ToString());
+            AssertSameStructure(source.DocumentElement, encrypted.GetXml().DocumentElement);
+
             // the embedded category list the wizard looks "Generic Models" and "Mass" up in
             Assert.Contains(sharedData.CategoryDataObjects, x => string.IsNullOrEmpty(x.ParentName) && x.Name == "Generic Models" && x.BICValue == "OST_GenericModel");
             Assert.Contains(sharedData.CategoryDataObjects, x => string.IsNullOrEmpty(x.ParentName) && x.Name == "Mass");

@@ -17,5 +17,16 @@ namespace RMC.Tests
             Assert.False(UnitConverter.getDecimalFeetFromMetric("ten metres", out metric));
             Assert.False(UnitConverter.ValidateDim("abc'", UnitConverter.UnitTypes.Imperial));
         }
+
+        [Fact]
+        public void FormatsFeetAndInchesWithSignAndConvertsAnglesFromDegrees()
+        {
+            Assert.Equal("0'-5 3/4\"", UnitConverter.GetFormattedValue(5.75 / 12, UnitConverter.UnitTypes.Imperial));
+            Assert.Equal("-0'-6\"", UnitConverter.GetFormattedValue(-0.5, UnitConverter.UnitTypes.Imperial));
+            Assert.Equal("-2'-0\"", UnitConverter.GetFormattedValue(-1.99999, UnitConverter.UnitTypes.Imperial));
+
+            Assert.Equal(System.Math.PI, UnitConverter.ConvertFromDbUnits(180, UnitConverter.Units.Radians), 4);
+            Assert.Equal(100, UnitConverter.ConvertFromDbUnits(90, UnitConverter.Units.Grads), 6);
+        }
     }
 }

@@ -379,9 +379,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 case Units.Degrees:
                     return 1;
                 case Units.Radians:
-                    return 57.2958;
+                    return 1 / 57.2958;
                 case Units.Grads:
-                    return .9;
+                    return 1 / .9;
 
                 default:
                     return 1;
@@ -490,11 +490,11 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             if (inches == "12")
             {
-                feet++;
+                feet = negative ? feet - 1 : feet + 1;
                 inches = "0";
             }
 
-            return feet.ToString() + "\'-" + inches + "\"";
+            return (negative && feet == 0 && inches != "0" ? "-" : "") + feet.ToString() + "\'-" + inches + "\"";
         }
 
         static string fractionalInches(double decimalInches)
@@ -518,7 +518,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     inches = roundedInches;
                 }
 
-                double fractionalValue = System.Math.Abs(decimalInches - roundedInches) * 16;
+                double fractionalValue = System.Math.Abs(decimalInches - inches) * 16;
                 int sixteenths = (int)Math.Round(fractionalValue, 0);
 
                 switch (sixteenths)

@@ -331,7 +331,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             sharedData.Log.AddLine("Initializing Config with path: " + filePath, modCode, true);
 
             //first check the file type
-            if (System.IO.Path.GetExtension(filePath).ToLower() != ".xml")
+            if (System.IO.Path.GetExtension(filePath).ToLower() != ".xml" && System.IO.Path.GetExtension(filePath) != ".mck")
             {
                 HasRead = false;
                 ReadException = new Exception("File type is not supported.");

@@ -358,8 +358,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         switch (mbr)
         {
           case MessageBoxResult.Yes:
-            this.exec_Save(null, null);
-            return true;
+            return this.Save();
           case MessageBoxResult.No:
             return true;
           case MessageBoxResult.Cancel:
@@ -407,7 +406,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         catch (Exception ex0)
         {
           MessageBox.Show("Could not create directory '" + dir + "'; file was not saved.\n\n" + ex0.ToString());
-          return true;
+          return false;
         }
       }
       if (Config.Save(out readException, dlg.FileName))
@@ -418,6 +417,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
       else
       {
         MessageBox.Show("Failed to save file.\n\n" + readException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+        return false;
       }
       return true;
     }
@@ -449,6 +449,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         else
         {
           MessageBox.Show("Failed to save file.\n\n" + readException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+          return false;
         }
       }
       return true;
