@@ -94,5 +94,13 @@ namespace RMC.Tests
             Assert.False(Match("Mark", FilterVM.Conditions.Equal, "W-101", door));
             Assert.False(Match("Mark", FilterVM.Conditions.Defined, "True", doc.Add(new FamilyInstance(), BuiltInCategory.OST_Doors), true));
         }
+
+        [Fact]
+        public void ApiPropertyValueIsEmptyWhenMissingOrNull()
+        {
+            Assert.Equal("False", sharedRevit.GetApiParameterValue(wall, "ViewSpecific"));
+            Assert.Equal("", sharedRevit.GetApiParameterValue(wall, "Missing"));
+            Assert.Equal("", sharedRevit.GetApiParameterValue(new Element(), "Category"));
+        }
     }
 }

@@ -217,6 +217,14 @@ namespace RMC.Tests
             Assert.Equal(ElementComparerLocation.GetLocationHash(first), ElementComparerLocation.GetLocationHash(twin));
             Assert.False(comparer.Equals(first, turned));
             Assert.NotEqual(ElementComparerLocation.GetLocationHash(first), ElementComparerLocation.GetLocationHash(turned));
+            Assert.Single(new[] { first, twin }.Distinct(comparer));
+
+            // a room with a boundary and an unplaced room on one level
+            var level = doc.Add(new Level { Name = "Level 1" }, BuiltInCategory.OST_Levels);
+            var placed = doc.Add(new Autodesk.Revit.DB.Architecture.Room { LevelId = level.Id }, BuiltInCategory.OST_Rooms);
+            placed.AddBoundaryLoop(new Curve[] { Line.CreateBound(new XYZ(0, 0, 0), new XYZ(5, 0, 0)), Line.CreateBound(new XYZ(5, 0, 0), new XYZ(5, 5, 0)), Line.CreateBound(new XYZ(5, 5, 0), new XYZ(0, 0, 0)) });
+            var unplaced = doc.Add(new Autodesk.Revit.DB.Architecture.Room { LevelId = level.Id }, BuiltInCategory.OST_Rooms);
+            Assert.False(comparer.Equals(placed, unplaced));
         }
 
         [Fact]

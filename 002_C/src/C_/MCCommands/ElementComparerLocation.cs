@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
@@ -43,7 +44,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
         }
 
         public int GetHashCode(Element obj) {
-            return (obj.Id.IntegerValue);
+            //Equals matches locations (overlapping curves, rooms on one level), which no hash of one element can follow: Equals decides
+            return 0;
         }
 
         public static Boolean CheckRoom(Element rmX, Element rmY) {
@@ -64,8 +66,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
 
             SpatialElementBoundaryOptions aOptions = new SpatialElementBoundaryOptions();
 
-            IList<BoundarySegment> rxBoundaries = myRX.GetBoundarySegments(aOptions)[0];
-            IList<BoundarySegment> ryBoundaries = myRY.GetBoundarySegments(aOptions)[0];
+            IList<BoundarySegment> rxBoundaries = myRX.GetBoundarySegments(aOptions).FirstOrDefault();
+            IList<BoundarySegment> ryBoundaries = myRY.GetBoundarySegments(aOptions).FirstOrDefault();
+
+            //Unplaced or unbounded rooms have no boundary to match
+            if (rxBoundaries == null || ryBoundaries == null)
+                return false;
 
             //Turn to true when a match is found
             bool bMatch;    

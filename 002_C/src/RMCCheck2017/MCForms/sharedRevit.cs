@@ -161,7 +161,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             if (pi == null)
             { return string.Empty; }
 
-            return pi.GetValue(e, null).ToString();
+            return Convert.ToString(pi.GetValue(e, null));
         }
 
         public static BuiltInCategory GetBIC(string filterValue, Document revDoc)

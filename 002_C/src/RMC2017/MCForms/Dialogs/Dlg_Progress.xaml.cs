@@ -705,7 +705,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             phr = ph;
                             break;
                         case FilterVM.Conditions.Undefined:
-                            var parameterId = new ElementId(BuiltInParameter.PHASE_CREATED);
+                            var parameterId = new ElementId(flt.Category == FilterVM.Categories.PhaseDemolished ? BuiltInParameter.PHASE_DEMOLISHED : BuiltInParameter.PHASE_CREATED);
                             var valueProvider = new ParameterValueProvider(parameterId);
                             var evaluator = new FilterNumericEquals();
                             var filterRule = new FilterElementIdRule(valueProvider, evaluator, ElementId.InvalidElementId);
@@ -1562,7 +1562,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         var value = string.Empty;
                         if (pi != null)
                         {
-                            value = pi.GetValue(e, null).ToString();
+                            value = Convert.ToString(pi.GetValue(e, null));
                         }
 
                         switch (f.Condition)
