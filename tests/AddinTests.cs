@@ -33,7 +33,7 @@ namespace RMC.Tests
             Assembly assembly = Assembly.LoadFrom(Path.Combine(folder, (string)addIn.Element("Assembly")));
             Assert.True(typeof(IExternalApplication).IsAssignableFrom(assembly.GetType((string)addIn.Element("FullClassName"), true)));
 
-            string source = File.ReadAllText(RepositoryFile("002_C", "src", "StructModelChecker", "addin", "MCApp.cs"));
+            string source = File.ReadAllText(RepositoryFile("RMC2017", "MCShell", "MCApp.cs"));
             Assert.Equal("RMC" + Regex.Match(source, @"versionID_C = ""(\d+)""").Groups[1].Value + ".dll", (string)addIn.Element("Assembly"));
             string[] commands = Regex.Matches(source, @"new PushButtonData\(""[^""]*"", ""[^""]*"", Path\.Combine\(_pathBase, ""RMC"" \+ versionID_C \+ "".dll""\), ""([\w.]+)""\);").Select(m => m.Groups[1].Value).ToArray();
             string[] availability = Regex.Matches(source, @"AvailabilityClassName = ""([\w.]+)"";").Select(m => m.Groups[1].Value).ToArray();
