@@ -1668,11 +1668,11 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				{
 					WizardVM.CoordinationOptions coordinationOptions = (WizardVM.CoordinationOptions)(pg as PageQuestions).SelectedOption.AnswerArgs;
 					FilterVM filterVM = new FilterVM(this._buildingCheck);
-					bool flag = false;
+					bool addInstanceFilter = false;
 					switch (coordinationOptions)
 					{
 						case WizardVM.CoordinationOptions.Duplicate:
-							flag = true;
+							addInstanceFilter = true;
 							filterVM.Category = FilterVM.Categories.Redundant;
 							filterVM.Property = "Location";
 							filterVM.Condition = FilterVM.Conditions.Equal;
@@ -1687,7 +1687,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 								where String.IsNullOrEmpty(x.ParentName) && x.Name == "Generic Models"
 								select x).FirstOrDefault<CategoryData>().BICValue;
 							filterVM.Value = "True";
-							flag = true;
+							addInstanceFilter = true;
 							this._buildingCheck.Name = "Generic Models";
 							this._buildingCheck.Description = "Check for any elements in the category 'Generic Model'.";
 							break;
@@ -1696,7 +1696,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							filterVM.Property = "Is In-Place";
 							filterVM.Condition = FilterVM.Conditions.Equal;
 							filterVM.Value = "True";
-							flag = true;
+							addInstanceFilter = true;
 							this._buildingCheck.Name = "In-Place Families";
 							this._buildingCheck.Description = "Check if any In-Place Families exist in the model.";
 							break;
@@ -1707,7 +1707,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 								where String.IsNullOrEmpty(x.ParentName) && x.Name == "Mass"
 								select x).FirstOrDefault<CategoryData>().BICValue;
 							filterVM.Value = "True";
-							flag = true;
+							addInstanceFilter = true;
 							this._buildingCheck.Name = "Mass Elements";
 							this._buildingCheck.Description = "Check if any Mass Elements have been placed in the model.";
 							break;
@@ -1721,7 +1721,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							break;
 					}
 					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
-					return flag ? new List<FilterVM>
+					return addInstanceFilter ? new List<FilterVM>
 					{
 						filterVM,
 						this.GetInstanceFilter()
