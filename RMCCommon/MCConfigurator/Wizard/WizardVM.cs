@@ -290,9 +290,9 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				{
 					if (continueArgs is WizardVM.RoomSpaceOptions && optionPageVM is PageQuestions)
 					{
-						foreach (Option current in (optionPageVM as PageQuestions).Options)
+						foreach (Option option in (optionPageVM as PageQuestions).Options)
 						{
-							current.SetRoomOrSpace((WizardVM.RoomSpaceOptions)continueArgs);
+							option.SetRoomOrSpace((WizardVM.RoomSpaceOptions)continueArgs);
 						}
 					}
 					else if (continueArgs is NamingArgs && optionPageVM is PageName)
