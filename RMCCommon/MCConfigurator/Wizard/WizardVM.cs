@@ -1738,8 +1738,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 		private ImageSource GetButtonImage(string fileName)
 		{
 			string uriString = "pack://application:,,,/RMCCommon;component/Images/WizardIcons/" + fileName + ".png";
-			BitmapImage bitmapImage = new BitmapImage(new Uri(uriString, UriKind.RelativeOrAbsolute));
-			return bitmapImage;
+			return new BitmapImage(new Uri(uriString, UriKind.RelativeOrAbsolute));
 		}
 
 		private FilterVM GetInstanceFilter()
