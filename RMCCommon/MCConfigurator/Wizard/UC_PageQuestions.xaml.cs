@@ -14,8 +14,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 			Button btn = sender as Button;
 			PageQuestions page = this.DataContext as PageQuestions;
 			if(btn != null && btn.DataContext is Option && page != null) {
-				Option selectedOption = btn.DataContext as Option;
-				page.SelectedOption = selectedOption;
+				page.SelectedOption = btn.DataContext as Option;
 				page.CompletePage();
 			}
 		}

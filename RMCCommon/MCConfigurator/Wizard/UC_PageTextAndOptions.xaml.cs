@@ -14,8 +14,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 			Button btn = sender as Button;
 			PageTextAndOptions page = this.DataContext as PageTextAndOptions;
 			if(btn != null && btn.DataContext is Option && page != null) {
-				Option selectedOption = btn.DataContext as Option;
-				page.SelectedOption = selectedOption;
+				page.SelectedOption = btn.DataContext as Option;
 				page.CompletePage();
 			}
 		}
