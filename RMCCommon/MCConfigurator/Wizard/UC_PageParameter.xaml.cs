@@ -37,16 +37,14 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 			bool isNumeric = double.TryParse(vm.ParameterValue, out num);
 			if(FilterVM.ConditionRequiresNumeric(conditionSelected)) {
 				if(!isNumeric) {
-					string valueEntered = "You have selected the condition '" + sharedData.GetConditionDisplayLong(conditionSelected, false) + "' which requires a numeric value.  The value you have entered could not be converted to a number.";
-					MessageBox.Show(valueEntered, "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+					MessageBox.Show("You have selected the condition '" + sharedData.GetConditionDisplayLong(conditionSelected, false) + "' which requires a numeric value.  The value you have entered could not be converted to a number.", "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
 				}
 			}
 
 			if (vm.EnableUnits && vm.UnitClass != UnitConverter.UnitClasses.None) {
 				if (!isNumeric) {
-					string valueEntered2 = "You have selected a unit type that requires a numeric value.  The value you have entered could not be converted to a number.";
-					MessageBox.Show(valueEntered2, "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+					MessageBox.Show("You have selected a unit type that requires a numeric value.  The value you have entered could not be converted to a number.", "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
 				}
 			}
