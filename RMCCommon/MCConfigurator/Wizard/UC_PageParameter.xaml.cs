@@ -33,8 +33,8 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 		private void Button_Click(object sender, RoutedEventArgs e) {
 			PageParameter vm = this.DataContext as PageParameter;
 			Conditions conditionSelected = (Conditions)vm.SelectedItem.Id;
-			double num = -1;
-			bool isNumeric = double.TryParse(vm.ParameterValue, out num);
+			double numericValue = -1;
+			bool isNumeric = double.TryParse(vm.ParameterValue, out numericValue);
 			if(FilterVM.ConditionRequiresNumeric(conditionSelected)) {
 				if(!isNumeric) {
 					MessageBox.Show("You have selected the condition '" + sharedData.GetConditionDisplayLong(conditionSelected, false) + "' which requires a numeric value.  The value you have entered could not be converted to a number.", "Invalid Value", MessageBoxButton.OK, MessageBoxImage.Exclamation);
