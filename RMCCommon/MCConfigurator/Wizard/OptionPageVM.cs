@@ -122,8 +122,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
             double target;
             if(_swipingOut)
             {
-            double curVal = (_swipingLeft) ? Margin.Right : Margin.Left;
-            target = curVal;
+            target = (_swipingLeft) ? Margin.Right : Margin.Left;
             if (target >= FullWidth)
             {
                 tm.Elapsed -= tm_Elapsed;
@@ -144,8 +143,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
             }
             else
             {
-                double curVal = (_swipingLeft) ? Margin.Left : Margin.Right;
-                target = curVal;
+                target = (_swipingLeft) ? Margin.Left : Margin.Right;
                 if (target <= 0)
                 {
                     tm.Elapsed -= tm_Elapsed;
