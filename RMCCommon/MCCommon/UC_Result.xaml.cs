@@ -44,14 +44,14 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         public UC_Result()
         {
             InitializeComponent();
-            ConvResultToVisibility _vconv1 = FindResource("ConvPassVisibility") as ConvResultToVisibility;
-            ConvResultToVisibility _vconv2 = FindResource("ConvFailVisibility") as ConvResultToVisibility;
-            ConvResultToVisibility _vconv3 = FindResource("ConvErrorVisibility") as ConvResultToVisibility;
-            ConvResultToVisibility _vconv4= FindResource("ConvReportVisibility") as ConvResultToVisibility;
-            _vconv1.DesiredType = sharedData.CheckResults.Pass;
-            _vconv2.DesiredType = sharedData.CheckResults.Fail;
-            _vconv3.DesiredType = sharedData.CheckResults.Error;
-            _vconv4.DesiredType = sharedData.CheckResults.Report;
+            ConvResultToVisibility convPass = FindResource("ConvPassVisibility") as ConvResultToVisibility;
+            ConvResultToVisibility convFail = FindResource("ConvFailVisibility") as ConvResultToVisibility;
+            ConvResultToVisibility convError = FindResource("ConvErrorVisibility") as ConvResultToVisibility;
+            ConvResultToVisibility convReport = FindResource("ConvReportVisibility") as ConvResultToVisibility;
+            convPass.DesiredType = sharedData.CheckResults.Pass;
+            convFail.DesiredType = sharedData.CheckResults.Fail;
+            convError.DesiredType = sharedData.CheckResults.Error;
+            convReport.DesiredType = sharedData.CheckResults.Report;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
