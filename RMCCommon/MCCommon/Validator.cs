@@ -60,7 +60,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         public UnitConverter.UnitClasses UnitClass { get; set; }
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            if ((int)UnitClass == 0) { return new ValidationResult(true, null); }
+            if (UnitClass == UnitConverter.UnitClasses.None) { return new ValidationResult(true, null); }
             
             double temp = 0;
 
