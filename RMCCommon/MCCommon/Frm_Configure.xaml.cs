@@ -374,7 +374,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
     }
     private bool SaveAs()
     {
-      Exception readException = null;
+      Exception saveException = null;
       SaveFileDialog dlg = new SaveFileDialog();
       dlg.FileName = "ConfigSettings";
       if (Directory.Exists(this.DefaultPath))
@@ -403,20 +403,20 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
           System.IO.Directory.CreateDirectory(dir);
         }
-        catch (Exception ex0)
+        catch (Exception ex)
         {
-          MessageBox.Show("Could not create directory '" + dir + "'; file was not saved.\n\n" + ex0.ToString());
+          MessageBox.Show("Could not create directory '" + dir + "'; file was not saved.\n\n" + ex.ToString());
           return false;
         }
       }
-      if (Config.Save(out readException, dlg.FileName))
+      if (Config.Save(out saveException, dlg.FileName))
       {
         MessageBox.Show("File Saved Successfully.", "Success!", MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
 
       }
       else
       {
-        MessageBox.Show("Failed to save file.\n\n" + readException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+        MessageBox.Show("Failed to save file.\n\n" + saveException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
         return false;
       }
       return true;
@@ -429,8 +429,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
           string msg = "You have made changes to an unsaved configuration, template configuration, or web based configuration that can't be saved ";
           msg += "to the original file.  Please select a location to save your changes from the following dialog.";
-          MessageBoxResult finish2 = MessageBox.Show(msg, "Save Required", MessageBoxButton.OKCancel, MessageBoxImage.Warning);
-          if (finish2 == MessageBoxResult.Cancel)
+          MessageBoxResult answer = MessageBox.Show(msg, "Save Required", MessageBoxButton.OKCancel, MessageBoxImage.Warning);
+          if (answer == MessageBoxResult.Cancel)
           {
             //Abandon finish.
             return false;
@@ -440,15 +440,15 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
       }
       else
       {
-        Exception readException = null;
-        if (this.Config.Save(out readException,""))
+        Exception saveException = null;
+        if (this.Config.Save(out saveException,""))
         {
           MessageBox.Show("File Saved Successfully.", "Success!", MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
 
         }
         else
         {
-          MessageBox.Show("Failed to save file.\n\n" + readException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+          MessageBox.Show("Failed to save file.\n\n" + saveException.ToString(), "Failed!", MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
           return false;
         }
       }
