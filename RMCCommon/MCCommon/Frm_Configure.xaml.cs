@@ -161,7 +161,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
       {
         Wnd_Open dlg = new Wnd_Open();
         bool? result = dlg.ShowDialog();
-        if (result.Value == true)
+        if (result.Value)
         {
           OpenVM ovm = (OpenVM)dlg.DataContext;
           this.Config = new ConfigurationVM(ovm.ConfigToLoad);
