@@ -41,7 +41,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             dlg.Filter = "Model Checker XML (*.xml)|*.xml";
             dlg.Multiselect = false;
             dlg.Title = "Locate Configuration File";
-            if ((bool)(dlg.ShowDialog() ?? false))
+            if (dlg.ShowDialog() ?? false)
             {
                 OpenVM dc = this.DataContext as OpenVM;
                 if (dc != null)
