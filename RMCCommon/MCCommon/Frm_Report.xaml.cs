@@ -217,9 +217,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 else
                 {
                     //HTML settings directory does not exist, set to directory of current model checked
-                    string modelPath = Path.GetDirectoryName(activeResult.RevitFile);
-           
-                    Browser.SelectedPath = modelPath;
+                    Browser.SelectedPath = Path.GetDirectoryName(activeResult.RevitFile);
                 }
             }
             catch { }
@@ -271,8 +269,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     tabHTML = GetHeaders(check, ht);
 
                     newFilePath = System.IO.Path.Combine(Browser.SelectedPath, check.DisplayName + ".html");
-                    string tryHtml = ht.GenerateReport(check, tabHTML);
-                    ht.SaveFile(tryHtml, newFilePath);
+                    ht.SaveFile(ht.GenerateReport(check, tabHTML), newFilePath);
                     
                     if (check.RevitFile == myVM.ActiveResult.RevitFile)
                         viewerSave = newFilePath;
@@ -334,8 +331,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             foreach (CheckResultVM check in myVM.Results)
             {
 
-                string tabTemplate = ht.GenerateTab(check, check.RevitFile == active.RevitFile);
-                tabHTML += tabTemplate;
+                tabHTML += ht.GenerateTab(check, check.RevitFile == active.RevitFile);
             }
 
 
