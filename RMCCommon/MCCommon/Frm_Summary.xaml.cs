@@ -144,8 +144,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             if ((bool)SFD.ShowDialog())
             {
-                string HTML = ht.GenerateSummary((ConfigurationVM)DataContext);
-                ht.SaveFile(HTML, SFD.FileName);
+                ht.SaveFile(ht.GenerateSummary((ConfigurationVM)DataContext), SFD.FileName);
 
                 //open summary after completion
                 Process.Start(SFD.FileName);
