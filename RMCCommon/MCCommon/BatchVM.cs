@@ -20,9 +20,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             }
             if (preSelectFiles != null)
             {
-                foreach (string folder in preSelectFiles)
+                foreach (string filePath in preSelectFiles)
                 {
-                    FileList.Add(new FileCheckSetting() { FilePath = folder });
+                    FileList.Add(new FileCheckSetting() { FilePath = filePath });
                 }
             }
         }
