@@ -101,12 +101,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         foreach (ReportingResultVM rpt in s.ReportingResult)
                         {
                             XmlElement reportResults = doc.CreateElement("ReportingResults");
-                            XmlAttribute name1 = doc.CreateAttribute("Name");
-                            name1.Value = rpt.Name;
-                            reportResults.Attributes.Append(name1);
-                            XmlAttribute desc1 = doc.CreateAttribute("Description");
-                            desc1.Value = rpt.Description;
-                            reportResults.Attributes.Append(desc1);
+                            XmlAttribute reportName = doc.CreateAttribute("Name");
+                            reportName.Value = rpt.Name;
+                            reportResults.Attributes.Append(reportName);
+                            XmlAttribute reportDesc = doc.CreateAttribute("Description");
+                            reportDesc.Value = rpt.Description;
+                            reportResults.Attributes.Append(reportDesc);
                             XmlAttribute total = doc.CreateAttribute("Total");
                             total.Value = rpt.TotalDisplay;
                             reportResults.Attributes.Append(total);
@@ -131,23 +131,23 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                                 XmlAttribute showVals = doc.CreateAttribute("ShowValues");
                                 showVals.Value = item.ShowValues.ToString();
                                 results.Attributes.Append(showVals);
-                                foreach (ElementReportVM list in item.ListItems)
+                                foreach (ElementReportVM listItem in item.ListItems)
                                 {
                                     XmlElement elemList = doc.CreateElement("ElementReport");
                                     XmlAttribute elename = doc.CreateAttribute("ElementName");
-                                    elename.Value = list.ElementName;
+                                    elename.Value = listItem.ElementName;
                                     elemList.Attributes.Append(elename);
                                     XmlAttribute eleID = doc.CreateAttribute("ElementID");
-                                    eleID.Value = list.ElemID.ToString();
+                                    eleID.Value = listItem.ElemID.ToString();
                                     elemList.Attributes.Append(eleID);
                                     XmlAttribute count = doc.CreateAttribute("Count");
-                                    count.Value = list.ItemsCount.ToString();
+                                    count.Value = listItem.ItemsCount.ToString();
                                     elemList.Attributes.Append(count);
                                     XmlAttribute allow = doc.CreateAttribute("AllowShow");
-                                    allow.Value = list.AllowShow.ToString();
+                                    allow.Value = listItem.AllowShow.ToString();
                                     elemList.Attributes.Append(allow);
                                     XmlAttribute val = doc.CreateAttribute("Value");
-                                    val.Value = list.Value;
+                                    val.Value = listItem.Value;
                                     elemList.Attributes.Append(val);
                                     results.AppendChild(elemList);
                                 }
