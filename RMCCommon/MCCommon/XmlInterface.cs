@@ -232,20 +232,20 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         };
                     }
                     fail.AllowShow = bool.Parse(child.Attributes["AllowShow"].Value);
-                    foreach (XmlNode n1 in child.ChildNodes)
+                    foreach (XmlNode failuresChild in child.ChildNodes)
                     {
-                        if (n1.Name == "Failure")
+                        if (failuresChild.Name == "Failure")
                         {
-                            fail.addFailure(n1.Attributes["Description"].Value);
+                            fail.addFailure(failuresChild.Attributes["Description"].Value);
                         }
-                        else if (n1.Name == "ElementData")
+                        else if (failuresChild.Name == "ElementData")
                         {
                             fail.FailedElement = new ElementData();
-                            fail.FailedElement.ID = n1.Attributes["ID"].Value.ToString();
-                            fail.FailedElement.FamilyName = n1.Attributes["Family"].Value.ToString();
-                            fail.FailedElement.CategoryName = n1.Attributes["Category"].Value.ToString();
-                            fail.FailedElement.TypeName = n1.Attributes["Type"].Value.ToString();
-                            fail.FailedElement.GenericElementName = n1.Attributes["GenericName"].Value.ToString();
+                            fail.FailedElement.ID = failuresChild.Attributes["ID"].Value.ToString();
+                            fail.FailedElement.FamilyName = failuresChild.Attributes["Family"].Value.ToString();
+                            fail.FailedElement.CategoryName = failuresChild.Attributes["Category"].Value.ToString();
+                            fail.FailedElement.TypeName = failuresChild.Attributes["Type"].Value.ToString();
+                            fail.FailedElement.GenericElementName = failuresChild.Attributes["GenericName"].Value.ToString();
                         }
                     }
                     sec.AddFailure(fail);
@@ -255,24 +255,24 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     ReportingResultVM reportings = new ReportingResultVM(child.Attributes["Name"].Value,
                         child.Attributes["Description"].Value);
                     reportings.TotalDisplay = child.Attributes["Total"].Value;
-                    foreach (XmlNode n1 in child.ChildNodes)
+                    foreach (XmlNode fileNode in child.ChildNodes)
                     {
                         FileResultVM.FileTypeEnum type = (FileResultVM.FileTypeEnum)Enum.Parse
-                            (typeof(FileResultVM.FileTypeEnum), n1.Attributes["Type"].Value);
-                        string showList = n1.Attributes["ShowList"].Value;
-                        FileResultVM result1;
+                            (typeof(FileResultVM.FileTypeEnum), fileNode.Attributes["Type"].Value);
+                        string showList = fileNode.Attributes["ShowList"].Value;
+                        FileResultVM fileResult;
                         if (type == FileResultVM.FileTypeEnum.Total)
                         {
-                            result1 = new FileResultVM();
+                            fileResult = new FileResultVM();
                         }
                         else
                         {
-                            result1 = new FileResultVM(n1.Attributes["Path"].Value, type, bool.Parse(showList));
+                            fileResult = new FileResultVM(fileNode.Attributes["Path"].Value, type, bool.Parse(showList));
                         }
-                        result1.DisplayOverride = n1.Attributes["Override"].Value;
-                        result1.ShowValues = bool.Parse(n1.Attributes["ShowValues"].Value);
-                        result1.ShowCountColumn = bool.Parse(n1.Attributes["ShowCount"].Value);
-                        foreach (XmlNode elem in n1.ChildNodes)
+                        fileResult.DisplayOverride = fileNode.Attributes["Override"].Value;
+                        fileResult.ShowValues = bool.Parse(fileNode.Attributes["ShowValues"].Value);
+                        fileResult.ShowCountColumn = bool.Parse(fileNode.Attributes["ShowCount"].Value);
+                        foreach (XmlNode elem in fileNode.ChildNodes)
                         {
                             string elemname = elem.Attributes["ElementName"].Value;
                             int eleID = int.Parse(elem.Attributes["ElementID"].Value);
@@ -280,9 +280,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                             bool allow = bool.Parse(elem.Attributes["AllowShow"].Value);
                             ElementReportVM item = new ElementReportVM(elemname, eleID, count, allow);
                             item.Value = elem.Attributes["Value"].Value;
-                            result1.AddListItem(item);
+                            fileResult.AddListItem(item);
                         }
-                        reportings.AddResult(result1);
+                        reportings.AddResult(fileResult);
                     }
                     sec.AddResult(reportings);
                 }
@@ -298,10 +298,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             CheckResultVM res = new CheckResultVM(f, c, d);
             if (nd.ChildNodes[0].Name == "Heading")
             {
-                foreach (XmlNode headings in nd.ChildNodes)
+                foreach (XmlNode headingNode in nd.ChildNodes)
                 {
-                    HeadingVM head = new HeadingVM(headings.Attributes["HeadingText"].Value, null, "");
-                    foreach (XmlNode section in headings.ChildNodes)
+                    HeadingVM head = new HeadingVM(headingNode.Attributes["HeadingText"].Value, null, "");
+                    foreach (XmlNode section in headingNode.ChildNodes)
                     {
                         SectionVM sec = CreateSection(section, head);
                         head.AddSection(sec);
