@@ -101,12 +101,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         foreach (ReportingResultVM rpt in s.ReportingResult)
                         {
                             XmlElement reportResults = doc.CreateElement("ReportingResults");
-                            XmlAttribute name1 = doc.CreateAttribute("Name");
-                            name1.Value = rpt.Name;
-                            reportResults.Attributes.Append(name1);
-                            XmlAttribute desc1 = doc.CreateAttribute("Description");
-                            desc1.Value = rpt.Description;
-                            reportResults.Attributes.Append(desc1);
+                            XmlAttribute reportName = doc.CreateAttribute("Name");
+                            reportName.Value = rpt.Name;
+                            reportResults.Attributes.Append(reportName);
+                            XmlAttribute reportDesc = doc.CreateAttribute("Description");
+                            reportDesc.Value = rpt.Description;
+                            reportResults.Attributes.Append(reportDesc);
                             XmlAttribute total = doc.CreateAttribute("Total");
                             total.Value = rpt.TotalDisplay;
                             reportResults.Attributes.Append(total);
@@ -131,23 +131,23 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                                 XmlAttribute showVals = doc.CreateAttribute("ShowValues");
                                 showVals.Value = item.ShowValues.ToString();
                                 results.Attributes.Append(showVals);
-                                foreach (ElementReportVM list in item.ListItems)
+                                foreach (ElementReportVM listItem in item.ListItems)
                                 {
                                     XmlElement elemList = doc.CreateElement("ElementReport");
                                     XmlAttribute elename = doc.CreateAttribute("ElementName");
-                                    elename.Value = list.ElementName;
+                                    elename.Value = listItem.ElementName;
                                     elemList.Attributes.Append(elename);
                                     XmlAttribute eleID = doc.CreateAttribute("ElementID");
-                                    eleID.Value = list.ElemID.ToString();
+                                    eleID.Value = listItem.ElemID.ToString();
                                     elemList.Attributes.Append(eleID);
                                     XmlAttribute count = doc.CreateAttribute("Count");
-                                    count.Value = list.ItemsCount.ToString();
+                                    count.Value = listItem.ItemsCount.ToString();
                                     elemList.Attributes.Append(count);
                                     XmlAttribute allow = doc.CreateAttribute("AllowShow");
-                                    allow.Value = list.AllowShow.ToString();
+                                    allow.Value = listItem.AllowShow.ToString();
                                     elemList.Attributes.Append(allow);
                                     XmlAttribute val = doc.CreateAttribute("Value");
-                                    val.Value = list.Value;
+                                    val.Value = listItem.Value;
                                     elemList.Attributes.Append(val);
                                     results.AppendChild(elemList);
                                 }
@@ -232,20 +232,20 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         };
                     }
                     fail.AllowShow = bool.Parse(child.Attributes["AllowShow"].Value);
-                    foreach (XmlNode n1 in child.ChildNodes)
+                    foreach (XmlNode failuresChild in child.ChildNodes)
                     {
-                        if (n1.Name == "Failure")
+                        if (failuresChild.Name == "Failure")
                         {
-                            fail.addFailure(n1.Attributes["Description"].Value);
+                            fail.addFailure(failuresChild.Attributes["Description"].Value);
                         }
-                        else if (n1.Name == "ElementData")
+                        else if (failuresChild.Name == "ElementData")
                         {
                             fail.FailedElement = new ElementData();
-                            fail.FailedElement.ID = n1.Attributes["ID"].Value.ToString();
-                            fail.FailedElement.FamilyName = n1.Attributes["Family"].Value.ToString();
-                            fail.FailedElement.CategoryName = n1.Attributes["Category"].Value.ToString();
-                            fail.FailedElement.TypeName = n1.Attributes["Type"].Value.ToString();
-                            fail.FailedElement.GenericElementName = n1.Attributes["GenericName"].Value.ToString();
+                            fail.FailedElement.ID = failuresChild.Attributes["ID"].Value.ToString();
+                            fail.FailedElement.FamilyName = failuresChild.Attributes["Family"].Value.ToString();
+                            fail.FailedElement.CategoryName = failuresChild.Attributes["Category"].Value.ToString();
+                            fail.FailedElement.TypeName = failuresChild.Attributes["Type"].Value.ToString();
+                            fail.FailedElement.GenericElementName = failuresChild.Attributes["GenericName"].Value.ToString();
                         }
                     }
                     sec.AddFailure(fail);
@@ -255,24 +255,24 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     ReportingResultVM reportings = new ReportingResultVM(child.Attributes["Name"].Value,
                         child.Attributes["Description"].Value);
                     reportings.TotalDisplay = child.Attributes["Total"].Value;
-                    foreach (XmlNode n1 in child.ChildNodes)
+                    foreach (XmlNode fileNode in child.ChildNodes)
                     {
                         FileResultVM.FileTypeEnum type = (FileResultVM.FileTypeEnum)Enum.Parse
-                            (typeof(FileResultVM.FileTypeEnum), n1.Attributes["Type"].Value);
-                        string showList = n1.Attributes["ShowList"].Value;
-                        FileResultVM result1;
+                            (typeof(FileResultVM.FileTypeEnum), fileNode.Attributes["Type"].Value);
+                        string showList = fileNode.Attributes["ShowList"].Value;
+                        FileResultVM fileResult;
                         if (type == FileResultVM.FileTypeEnum.Total)
                         {
-                            result1 = new FileResultVM();
+                            fileResult = new FileResultVM();
                         }
                         else
                         {
-                            result1 = new FileResultVM(n1.Attributes["Path"].Value, type, bool.Parse(showList));
+                            fileResult = new FileResultVM(fileNode.Attributes["Path"].Value, type, bool.Parse(showList));
                         }
-                        result1.DisplayOverride = n1.Attributes["Override"].Value;
-                        result1.ShowValues = bool.Parse(n1.Attributes["ShowValues"].Value);
-                        result1.ShowCountColumn = bool.Parse(n1.Attributes["ShowCount"].Value);
-                        foreach (XmlNode elem in n1.ChildNodes)
+                        fileResult.DisplayOverride = fileNode.Attributes["Override"].Value;
+                        fileResult.ShowValues = bool.Parse(fileNode.Attributes["ShowValues"].Value);
+                        fileResult.ShowCountColumn = bool.Parse(fileNode.Attributes["ShowCount"].Value);
+                        foreach (XmlNode elem in fileNode.ChildNodes)
                         {
                             string elemname = elem.Attributes["ElementName"].Value;
                             int eleID = int.Parse(elem.Attributes["ElementID"].Value);
@@ -280,9 +280,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                             bool allow = bool.Parse(elem.Attributes["AllowShow"].Value);
                             ElementReportVM item = new ElementReportVM(elemname, eleID, count, allow);
                             item.Value = elem.Attributes["Value"].Value;
-                            result1.AddListItem(item);
+                            fileResult.AddListItem(item);
                         }
-                        reportings.AddResult(result1);
+                        reportings.AddResult(fileResult);
                     }
                     sec.AddResult(reportings);
                 }
@@ -298,10 +298,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             CheckResultVM res = new CheckResultVM(f, c, d);
             if (nd.ChildNodes[0].Name == "Heading")
             {
-                foreach (XmlNode headings in nd.ChildNodes)
+                foreach (XmlNode headingNode in nd.ChildNodes)
                 {
-                    HeadingVM head = new HeadingVM(headings.Attributes["HeadingText"].Value, null, "");
-                    foreach (XmlNode section in headings.ChildNodes)
+                    HeadingVM head = new HeadingVM(headingNode.Attributes["HeadingText"].Value, null, "");
+                    foreach (XmlNode section in headingNode.ChildNodes)
                     {
                         SectionVM sec = CreateSection(section, head);
                         head.AddSection(sec);
