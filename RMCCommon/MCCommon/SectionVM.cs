@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DORRENO.Revit.ModelChecker.MCCommon.ViewModel;
-using sharedData = DORRENO.Revit.ModelChecker.MCCommon.sharedData;
 
 namespace DORRENO.Revit.ModelChecker.MCCommon
 {
