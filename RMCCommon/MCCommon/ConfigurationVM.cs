@@ -754,11 +754,11 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         f.Value = atr.Value;
                         break;
                     case "Unit":
-                        UnitConverter.Units u = (UnitConverter.Units)Enum.Parse(typeof(Units), atr.Value.ToString());
+                        UnitConverter.Units u = (UnitConverter.Units)Enum.Parse(typeof(Units), atr.Value);
                         f.Unit = u;
                         break;
                     case "UnitClass":
-                        UnitConverter.UnitClasses uc = (UnitConverter.UnitClasses)Enum.Parse(typeof(UnitClasses), atr.Value.ToString());
+                        UnitConverter.UnitClasses uc = (UnitConverter.UnitClasses)Enum.Parse(typeof(UnitClasses), atr.Value);
                         f.UnitClass = uc;
                         break;
                     case "FieldTitle":

@@ -464,7 +464,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             if (System.Math.Abs(decimalFeet) - System.Math.Abs(roundedFeet) == 0) //no inches left over after rounding.
             {
-                feet = (int)(roundedFeet);
+                feet = roundedFeet;
                 inches = "0";
             }
             else
