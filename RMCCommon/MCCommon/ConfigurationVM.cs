@@ -754,12 +754,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         f.Value = atr.Value;
                         break;
                     case "Unit":
-                        UnitConverter.Units u = (UnitConverter.Units)Enum.Parse(typeof(Units), atr.Value);
-                        f.Unit = u;
+                        f.Unit = (UnitConverter.Units)Enum.Parse(typeof(Units), atr.Value);
                         break;
                     case "UnitClass":
-                        UnitConverter.UnitClasses uc = (UnitConverter.UnitClasses)Enum.Parse(typeof(UnitClasses), atr.Value);
-                        f.UnitClass = uc;
+                        f.UnitClass = (UnitConverter.UnitClasses)Enum.Parse(typeof(UnitClasses), atr.Value);
                         break;
                     case "FieldTitle":
                         f.FieldTitle = atr.Value;

@@ -219,8 +219,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
             get
             {
-                int count = Checks.Count;
-                return count + " Total / " + ActiveChecks.Count + " Active";
+                return Checks.Count + " Total / " + ActiveChecks.Count + " Active";
             }
         }
         /// <summary>
