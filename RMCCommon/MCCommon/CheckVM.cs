@@ -281,14 +281,14 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 {
                     if (ParentCheck != null)
                     {
-                        if (ParentCheck.RunCheck == true)
+                        if (ParentCheck.RunCheck)
                             return true;
                         else
                             return false;
                     }
                     else if (ParentSection != null)
                     {
-                        if (ParentSection.IsChecked == true)
+                        if (ParentSection.IsChecked)
                             return true;
                         else
                             return false;
