@@ -343,7 +343,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             sharedData.Log.AddLine("Attempting File Read", modCode, true);
             //otherwise, continue
             _filePath = filePath;
-            var reader = string.Empty;
+            var fileText = string.Empty;
 
             if (_filePath.StartsWith("http"))
             {
@@ -352,7 +352,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     sharedData.Log.AddLine("Attempting HTTP download of contents", modCode, true);
                     using (var client = new WebClient())
                     {
-                        reader = new StreamReader(client.OpenRead(_filePath)).ReadToEnd();
+                        fileText = new StreamReader(client.OpenRead(_filePath)).ReadToEnd();
                     }
                     sharedData.Log.AddLine("File Contents read successfully", modCode, true);
                 }
@@ -369,7 +369,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 sharedData.Log.AddLine("Local file exists, attempting to read contents", modCode, true);
                 try
                 {
-                    reader = System.IO.File.ReadAllText(_filePath);
+                    fileText = System.IO.File.ReadAllText(_filePath);
                 }
                 catch (Exception ex)
                 {
@@ -391,9 +391,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             {
                 if (System.IO.Path.GetExtension(filePath) == ".mck")
                 {
-                    xmlString = RDCrypt.Decrypt(reader, "YOUR-ENCRYPTION-KEY");
+                    xmlString = RDCrypt.Decrypt(fileText, "YOUR-ENCRYPTION-KEY");
                 }
-                else {xmlString = reader;}                
+                else {xmlString = fileText;}                
 
                 xDoc.LoadXml(xmlString);
             }
