@@ -603,12 +603,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 bool armed = double.TryParse(intPart, out decimalInches);
                 if (armed)
                 {
-                    double wholePart = 0;
+                    double fracValue = 0;
                     string fracPart = trimDimString.Substring(trimDimString.IndexOf(" ") + 1, trimDimString.Length - trimDimString.IndexOf(" ") - 1);
-                    bool armFrac = parseFraction(fracPart, out wholePart);
+                    bool armFrac = parseFraction(fracPart, out fracValue);
                     if (armFrac)
                     {
-                        decimalInches = decimalInches + wholePart;
+                        decimalInches = decimalInches + fracValue;
                         return true;
                     }
                 }
