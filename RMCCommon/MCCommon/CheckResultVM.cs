@@ -393,9 +393,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             compFailure cf = new compFailure();
             foreach (HeadingVM head in this.Headings)
             {
-                foreach(SectionVM SectTest in head.Sections)
+                foreach(SectionVM section in head.Sections)
                 {
-                    SectTest.Failures.Sort(cf);
+                    section.Failures.Sort(cf);
                 }
             }
         }
@@ -424,9 +424,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
         private void FilterSections()
         {
-            List<HeadingVM> Headings = this._config.ActiveHeadings;
+            List<HeadingVM> activeHeadings = this._config.ActiveHeadings;
 
-            foreach (HeadingVM headingVM in Headings)
+            foreach (HeadingVM headingVM in activeHeadings)
             {
                 HeadingVM tempHeading = new HeadingVM(headingVM.HeadingText, this._config, ""); //new heading without the sections
                 this.Headings.Add(tempHeading); //add new heading to results output
