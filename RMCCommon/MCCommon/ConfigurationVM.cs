@@ -978,9 +978,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             nFT.Value = flt.FieldTitle;
             fNode.Attributes.Append(nFT);
 
-            XmlAttribute nFY = xDoc.CreateAttribute("UserDefined");
-            nFY.Value = flt.FieldIsUserDefined.ToString();
-            fNode.Attributes.Append(nFY);
+            XmlAttribute nUD = xDoc.CreateAttribute("UserDefined");
+            nUD.Value = flt.FieldIsUserDefined.ToString();
+            fNode.Attributes.Append(nUD);
 
             XmlAttribute nVt = xDoc.CreateAttribute("Validation");
             nVt.Value = flt.Validation.ToString();
