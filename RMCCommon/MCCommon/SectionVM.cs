@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DORRENO.Revit.ModelChecker.MCCommon.ViewModel;
-using sharedData = DORRENO.Revit.ModelChecker.MCCommon.sharedData;
 
 namespace DORRENO.Revit.ModelChecker.MCCommon
 {
@@ -220,8 +219,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
             get
             {
-                int count = Checks.Count;
-                return count + " Total / " + ActiveChecks.Count + " Active";
+                return Checks.Count + " Total / " + ActiveChecks.Count + " Active";
             }
         }
         /// <summary>
