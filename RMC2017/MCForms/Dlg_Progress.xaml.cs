@@ -438,13 +438,13 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 /*DesignOption*/
                 case FilterVM.Categories.DesignOption:
-                    var ddo = new FilteredElementCollector(RevDoc).OfClass(typeof(DesignOption)).Cast<DesignOption>().ToList();
+                    var designOptions = new FilteredElementCollector(RevDoc).OfClass(typeof(DesignOption)).Cast<DesignOption>().ToList();
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
                         case FilterVM.Conditions.NotEqual:
-                            var dop1 = ddo.Where(x => x.Name.Replace("(primary)", string.Empty).Trim() == flt.Value.Trim()).FirstOrDefault();
-                            if (dop1 == null)
+                            var designOption = designOptions.Where(x => x.Name.Replace("(primary)", string.Empty).Trim() == flt.Value.Trim()).FirstOrDefault();
+                            if (designOption == null)
                             {
                                 flt.Check.ParentSection.HasError = true;
                                 flt.Check.ParentSection.ErrorMessage = "Could not find design option '" + flt.Value + "'";
@@ -452,41 +452,41 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             }
                             if (flt.Condition == FilterVM.Conditions.Equal)
                             {
-                                return new ElementDesignOptionFilter(dop1.Id);
+                                return new ElementDesignOptionFilter(designOption.Id);
                             }
-                            return new ElementDesignOptionFilter(dop1.Id, true);
+                            return new ElementDesignOptionFilter(designOption.Id, true);
                         case FilterVM.Conditions.Contains:
-                            List<ElementFilter> dop1ls = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
+                            List<ElementFilter> containsFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
                             {
-                                dop1ls.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                containsFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (dop1ls.Count > 0)
+                            if (containsFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(dop1ls);
+                                return new LogicalOrFilter(containsFilters);
                             }
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            List<ElementFilter> dop1lx = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => !x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
+                            List<ElementFilter> notContainsFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => !x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
                             {
-                                dop1lx.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                notContainsFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (dop1lx.Count > 0)
+                            if (notContainsFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(dop1lx);
+                                return new LogicalOrFilter(notContainsFilters);
                             }
                             break;
 
                         case FilterVM.Conditions.Defined:
-                            List<ElementFilter> ddo2ls = new List<ElementFilter>();
-                            foreach (var dop1x in ddo)
+                            List<ElementFilter> definedFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions)
                             {
-                                ddo2ls.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                definedFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (ddo2ls.Count > 0)
+                            if (definedFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(ddo2ls);
+                                return new LogicalOrFilter(definedFilters);
                             }
                             break;
                         case FilterVM.Conditions.Undefined:
@@ -497,14 +497,14 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementParameterFilter(filterRule);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            List<ElementFilter> ddo2fs = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => re.IsMatch(x.Name.Replace("(primary)", string.Empty).Trim())))
+                            List<ElementFilter> matchesFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => re.IsMatch(x.Name.Replace("(primary)", string.Empty).Trim())))
                             {
-                                ddo2fs.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                matchesFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (ddo2fs.Count > 0)
+                            if (matchesFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(ddo2fs);
+                                return new LogicalOrFilter(matchesFilters);
                             }
                             break;
                     }
