@@ -490,7 +490,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             }
                             break;
                         case FilterVM.Conditions.Undefined:
-                            var parameterId = new ElementId((BuiltInParameter)(-1013201));
+                            var parameterId = new ElementId(BuiltInParameter.DESIGN_OPTION_ID);
                             var valueProvider = new ParameterValueProvider(parameterId);
                             var evaluator = new FilterNumericEquals();
                             var filterRule = new FilterElementIdRule(valueProvider, evaluator, ElementId.InvalidElementId);
