@@ -412,24 +412,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 }
                                 return new ElementCategoryFilter(c.Id);
                             case FilterVM.Conditions.NotEqual:
-                                var ccc = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name != flt.Value).Select(x => x.Id).ToList();
-                                if (ccc != null && ccc.Count > 0)
+                                var otherCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name != flt.Value).Select(x => x.Id).ToList();
+                                if (otherCategoryIds != null && otherCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(ccc);
+                                    return new ElementMulticategoryFilter(otherCategoryIds);
                                 }
                                 break;
                             case FilterVM.Conditions.Contains:
-                                var ccd = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
-                                if (ccd != null && ccd.Count > 0)
+                                var containingCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
+                                if (containingCategoryIds != null && containingCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(ccd);
+                                    return new ElementMulticategoryFilter(containingCategoryIds);
                                 }
                                 break;
                             case FilterVM.Conditions.DoesNotContain:
-                                var cce = RevDoc.Settings.Categories.Cast<Category>().Where(x => !x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
-                                if (cce != null && cce.Count > 0)
+                                var notContainingCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => !x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
+                                if (notContainingCategoryIds != null && notContainingCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(cce);
+                                    return new ElementMulticategoryFilter(notContainingCategoryIds);
                                 }
                                 break;
                         }
