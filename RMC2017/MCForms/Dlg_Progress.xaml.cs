@@ -685,24 +685,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case FilterVM.Categories.PhaseCreated:
                 case FilterVM.Categories.PhaseDemolished:
                     //if filtering on phase status, we need to find the phase then create the filter
-                    List<Phase> ph = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().ToList();
-                    List<Phase> phr = null;
+                    List<Phase> phases = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().ToList();
+                    List<Phase> matchingPhases = null;
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            phr = ph.Where(x => x.Name == flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name == flt.Value).Cast<Phase>().ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            phr = ph.Where(x => x.Name != flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name != flt.Value).Cast<Phase>().ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            phr = ph.Where(x => x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            phr = ph.Where(x => !x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => !x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
                             break;
                         case FilterVM.Conditions.Defined:
-                            phr = ph;
+                            matchingPhases = phases;
                             break;
                         case FilterVM.Conditions.Undefined:
                             var parameterId = new ElementId(flt.Category == FilterVM.Categories.PhaseDemolished ? BuiltInParameter.PHASE_DEMOLISHED : BuiltInParameter.PHASE_CREATED);
@@ -712,11 +712,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementParameterFilter(filterRule);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            phr = ph.Where(x => re.IsMatch(x.Name)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => re.IsMatch(x.Name)).Cast<Phase>().ToList();
                             break;
                     }
 
-                    if (phr == null || phr.Count == 0)
+                    if (matchingPhases == null || matchingPhases.Count == 0)
                     {
                         if (flt.Condition == FilterVM.Conditions.Equal || flt.Condition == FilterVM.Conditions.NotEqual)
                         {
@@ -727,7 +727,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
 
                     List<ElementFilter> phase_filter = new List<ElementFilter>();
-                    foreach (Phase x in phr)
+                    foreach (Phase x in matchingPhases)
                     {
                         switch (flt.Category)
                         {
