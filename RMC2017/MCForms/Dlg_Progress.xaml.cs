@@ -847,33 +847,33 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.Workset:
-                    var wp = new FilteredWorksetCollector(RevDoc).Cast<Workset>().ToList();
-                    List<Workset> wfp = null;
+                    var worksets = new FilteredWorksetCollector(RevDoc).Cast<Workset>().ToList();
+                    List<Workset> matchingWorksets = null;
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            wfp = wp.Where(x => x.Name == flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name == flt.Value).Cast<Workset>().ToList();
                             break;
 
                         case FilterVM.Conditions.NotEqual:
-                            wfp = wp.Where(x => x.Name != flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name != flt.Value).Cast<Workset>().ToList();
                             break;
 
                         case FilterVM.Conditions.Contains:
-                            wfp = wp.Where(x => x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
                             break;
 
                         case FilterVM.Conditions.DoesNotContain:
-                            wfp = wp.Where(x => !x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => !x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
                             break;
 
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            wfp = wp.Where(x => re.IsMatch(x.Name)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => re.IsMatch(x.Name)).Cast<Workset>().ToList();
                             break;
                     }
 
-                    if (wfp == null || wfp.Count == 0)
+                    if (matchingWorksets == null || matchingWorksets.Count == 0)
                     {
                         if (flt.Condition == FilterVM.Conditions.NotEqual || flt.Condition == FilterVM.Conditions.Equal)
                         {
@@ -883,24 +883,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         break;
                     }
 
-                    List<ElementFilter> dw_filter = new List<ElementFilter>();
-                    wfp.ForEach((x) =>
+                    List<ElementFilter> workset_filter = new List<ElementFilter>();
+                    matchingWorksets.ForEach((x) =>
                     {
-                        dw_filter.Add(new ElementWorksetFilter(x.Id));
+                        workset_filter.Add(new ElementWorksetFilter(x.Id));
                     });
 
-                    if (dw_filter.Count > 0)
+                    if (workset_filter.Count > 0)
                     {
-                        switch (dw_filter.Count)
+                        switch (workset_filter.Count)
                         {
                             case 0:
                                 return null;
 
                             case 1:
-                                return dw_filter[0];
+                                return workset_filter[0];
 
                             default:
-                                return new LogicalOrFilter(dw_filter);
+                                return new LogicalOrFilter(workset_filter);
                         }
                     }
                     break;
