@@ -756,7 +756,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 case FilterVM.Categories.PhaseStatus:
                     var thePhase = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().FirstOrDefault(x => x.Name == flt.Property);
-                    ElementFilter vfilter = null;
+                    ElementFilter phaseStatusFilter = null;
                     if (thePhase == null)
                     {
                         flt.Check.ParentSection.HasError = true;
@@ -765,8 +765,8 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     try
                     {
-                        var viewStatus = (ElementOnPhaseStatus)Enum.Parse(typeof(ElementOnPhaseStatus), flt.Value);
-                        vfilter = new ElementPhaseStatusFilter(thePhase.Id, viewStatus);
+                        var phaseStatus = (ElementOnPhaseStatus)Enum.Parse(typeof(ElementOnPhaseStatus), flt.Value);
+                        phaseStatusFilter = new ElementPhaseStatusFilter(thePhase.Id, phaseStatus);
                     }
                     catch
                     {
@@ -775,7 +775,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         break;
                     }
 
-                    return vfilter;
+                    return phaseStatusFilter;
 
                 case FilterVM.Categories.View:
                     if (flt.Property == "Is Defined")
