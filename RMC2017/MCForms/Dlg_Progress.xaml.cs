@@ -517,33 +517,33 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         return null;
                     }
                     List<Element> LElems = new FilteredElementCollector(RevDoc).OfClass(typeof(Autodesk.Revit.DB.Family)).ToList();
-                    List<Family> DLElems = null;
+                    List<Family> matchingFamilies = null;
                     if (flt.Condition == FilterVM.Conditions.Equal)
                     {
-                        DLElems = LElems.Where(x => x.Name == flt.Value).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name == flt.Value).Cast<Family>().ToList();
                     }
                     if (flt.Condition == FilterVM.Conditions.NotEqual)
                     {
-                        DLElems = LElems.Where(x => x.Name != flt.Value).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name != flt.Value).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.Contains)
                     {
-                        DLElems = LElems.Where(x => x.Name.Contains(flt.Value)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.DoesNotContain)
                     {
-                        DLElems = LElems.Where(x => !x.Name.Contains(flt.Value)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => !x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.Matches)
                     {
                         var re = new Regex(flt.Value);
-                        DLElems = LElems.Where(x => re.IsMatch(x.Name)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => re.IsMatch(x.Name)).Cast<Family>().ToList();
                     }
 
-                    if (DLElems != null && DLElems.Count > 0)
+                    if (matchingFamilies != null && matchingFamilies.Count > 0)
                     {
                         List<ElementFilter> filter = new List<ElementFilter>();
-                        DLElems.ForEach((x) =>
+                        matchingFamilies.ForEach((x) =>
                         {
                             filter.Add(new FamilySymbolFilter(x.Id));
                             foreach (ElementId idr in x.GetFamilySymbolIds())
@@ -564,8 +564,8 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.TypeOrInstance:
-                    bool fisym = bool.Parse(flt.Value);
-                    if (fisym)
+                    bool isElementType = bool.Parse(flt.Value);
+                    if (isElementType)
                     {
                         return new ElementIsElementTypeFilter();
                     }
@@ -927,15 +927,15 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case FilterVM.Categories.APIType:
                     try
                     {
-                        var cla = typeof(Autodesk.Revit.DB.Element).Assembly.GetType(flt.Value);
-                        if (cla == null)
+                        var apiClass = typeof(Autodesk.Revit.DB.Element).Assembly.GetType(flt.Value);
+                        if (apiClass == null)
                         {
                             flt.Check.ParentSection.HasError = true;
                             flt.Check.ParentSection.ErrorMessage = "Could not find class in Revit API assembly with declaration '" + flt.Value + "'";
                         }
                         else
                         {
-                            return new ElementClassFilter(cla);
+                            return new ElementClassFilter(apiClass);
                         }
                     }
                     catch
