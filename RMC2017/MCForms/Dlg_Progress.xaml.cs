@@ -1012,34 +1012,34 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 foreach (var currFilter in groups.SubGroups)
                 {
-                    List<ElementFilter> proRevFilter = new List<ElementFilter>();
-                    var pro = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Included).ToList();
-                    var inclusionCategory = GetInclusionFilter(RevitDoc, pro);
+                    List<ElementFilter> revitFilters = new List<ElementFilter>();
+                    var inclusionFilters = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Included).ToList();
+                    var inclusionCategory = GetInclusionFilter(RevitDoc, inclusionFilters);
                     if (inclusionCategory != null)
                     {
-                        proRevFilter.Add(inclusionCategory);
+                        revitFilters.Add(inclusionCategory);
                     }
 
-                    foreach (var flt in currFilter.Filters.Except(pro))
+                    foreach (var flt in currFilter.Filters.Except(inclusionFilters))
                     {
                         var revFilter = GetRevitFilter(RevitDoc, flt);
                         if (revFilter != null)
                         {
-                            proRevFilter.Add(revFilter);
+                            revitFilters.Add(revFilter);
                         }
                     }
 
                     List<Element> elem = null;
-                    switch (proRevFilter.Count)
+                    switch (revitFilters.Count)
                     {
                         case 0:
                             elem = isFirst ? new List<Element>() : inc;
                             break;
                         case 1:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(proRevFilter[0]).ToList();
+                            elem = new FilteredElementCollector(RevitDoc).WherePasses(revitFilters[0]).ToList();
                             break;
                         default:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(proRevFilter)).ToList();
+                            elem = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(revitFilters)).ToList();
                             break;
                     }
 
