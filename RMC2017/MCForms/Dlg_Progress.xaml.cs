@@ -1214,7 +1214,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             var Types = elems.Where(x => x is ElementType);
             var Insts = elems.Select(x => x.GetTypeId()).Where(x => x != ElementId.InvalidElementId).GroupBy(x => x.IntegerValue).Select(x => x.First()).Select(revitDoc.GetElement).Where(x => x != null);
 
-            var el2 = Types.Concat(Insts).GroupBy(x => x.Id).Select(x => x.First()).ToList();
+            var elementTypes = Types.Concat(Insts).GroupBy(x => x.Id).Select(x => x.First()).ToList();
 
             foreach (var f in typeFilters)
             {
@@ -1223,24 +1223,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (f.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            var keepTypesEqual = el2.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
+                            var keepTypesEqual = elementTypes.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesEqual.Contains(x.Id) || keepTypesEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            var removeTypesNotEqual = el2.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
+                            var removeTypesNotEqual = elementTypes.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotEqual.Contains(x.Id) && !removeTypesNotEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            var keepTypesContains = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
+                            var keepTypesContains = elementTypes.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesContains.Contains(x.Id) || keepTypesContains.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            var removeTypesNotContain = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
+                            var removeTypesNotContain = elementTypes.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotContain.Contains(x.Id) && !removeTypesNotContain.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(f.Value);
-                            var keepTypesWild = el2.Where(x => re.IsMatch(x.Name)).Select(x => x.Id).ToList();
+                            var keepTypesWild = elementTypes.Where(x => re.IsMatch(x.Name)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesWild.Contains(x.Id) || keepTypesWild.Contains(x.GetTypeId())).ToList();
                             break;
                     }
