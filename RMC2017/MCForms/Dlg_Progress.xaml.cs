@@ -95,7 +95,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
             UpdateProgress(0, "Initializing", 0, "Initializing");
             double pct = 0;
-            double PBO = 0;
+            double fileNumber = 0;
 
             UpdateProgress(pct, "Reading Configuration", pct, "Reading Configuration");
 
@@ -134,15 +134,15 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         linkedCompletedDocs.ForEach(x => docs.Remove(x));
                     }
 
-                    PBO++;
+                    fileNumber++;
 
                     foreach (Document currdoc in docs)
                     {
                         var nextResult = new CheckResultVM(cfg, currdoc.PathName);
                         pct = 5;
-                        string header = "(" + PBO + "/" + RunOptions.FileList.Count + ") ";
+                        string header = "(" + fileNumber + "/" + RunOptions.FileList.Count + ") ";
                         header += currdoc == RevitDoc ? Path.GetFileName(currdoc.PathName) : "<Link> " + Path.GetFileName(currdoc.PathName);
-                        UpdateProgress(pct, "Beginning Section Checks", ((PBO - 1) / RunOptions.FileList.Count) * 100, header);
+                        UpdateProgress(pct, "Beginning Section Checks", ((fileNumber - 1) / RunOptions.FileList.Count) * 100, header);
 
                         double stepPct = 90 / nextResult.TotalActiveSections;
 
