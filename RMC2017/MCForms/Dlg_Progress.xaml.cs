@@ -1741,8 +1741,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             try
             {
                 CloseFile = true;
-                var RevitDoc = sharedRevit.RevitApp.Application.OpenDocumentFile(fs.FilePath);
-                return RevitDoc;
+                return sharedRevit.RevitApp.Application.OpenDocumentFile(fs.FilePath);
             }
             catch (Exception ex)
             {
