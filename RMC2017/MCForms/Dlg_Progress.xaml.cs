@@ -582,20 +582,20 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         switch (flt.Condition)
                         {
                             case FilterVM.Conditions.Equal:
-                                filteredLevels = LLevels.Where(x => x.Name == flt.Value).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name == flt.Value).ToList();
                                 break;
                             case FilterVM.Conditions.NotEqual:
-                                filteredLevels = LLevels.Where(x => x.Name != flt.Value).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name != flt.Value).ToList();
                                 break;
                             case FilterVM.Conditions.Contains:
-                                filteredLevels = LLevels.Where(x => x.Name.Contains(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name.Contains(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.DoesNotContain:
-                                filteredLevels = LLevels.Where(x => !x.Name.Contains(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => !x.Name.Contains(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.Matches:
                                 var re = new Regex(flt.Value);
-                                filteredLevels = LLevels.Where(x => re.IsMatch(x.Name)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => re.IsMatch(x.Name)).ToList();
                                 break;
                             case FilterVM.Conditions.Defined:
                                 filteredLevels = LLevels;
@@ -613,22 +613,22 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         switch (flt.Condition)
                         {
                             case FilterVM.Conditions.Equal:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.NotEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.LessThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.LessOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).ToList();
                                 break;
                         }
                     }
@@ -690,16 +690,16 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            matchingPhases = phases.Where(x => x.Name == flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name == flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            matchingPhases = phases.Where(x => x.Name != flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name != flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            matchingPhases = phases.Where(x => x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            matchingPhases = phases.Where(x => !x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.Defined:
                             matchingPhases = phases;
@@ -712,7 +712,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementParameterFilter(filterRule);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            matchingPhases = phases.Where(x => re.IsMatch(x.Name)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
@@ -795,16 +795,16 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            filteredViewList = viewList.Where(x => x.Name == flt.Value).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name == flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            filteredViewList = viewList.Where(x => x.Name != flt.Value).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name != flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            filteredViewList = viewList.Where(x => x.Name.Contains(flt.Value)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            filteredViewList = viewList.Where(x => !x.Name.Contains(flt.Value)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.Defined:
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId, true);
@@ -812,7 +812,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            filteredViewList = viewList.Where(x => re.IsMatch(x.Name)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
@@ -847,29 +847,29 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.Workset:
-                    var worksets = new FilteredWorksetCollector(RevDoc).Cast<Workset>().ToList();
+                    var worksets = new FilteredWorksetCollector(RevDoc).ToList();
                     List<Workset> matchingWorksets = null;
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            matchingWorksets = worksets.Where(x => x.Name == flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name == flt.Value).ToList();
                             break;
 
                         case FilterVM.Conditions.NotEqual:
-                            matchingWorksets = worksets.Where(x => x.Name != flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name != flt.Value).ToList();
                             break;
 
                         case FilterVM.Conditions.Contains:
-                            matchingWorksets = worksets.Where(x => x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
 
                         case FilterVM.Conditions.DoesNotContain:
-                            matchingWorksets = worksets.Where(x => !x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
 
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            matchingWorksets = worksets.Where(x => re.IsMatch(x.Name)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
