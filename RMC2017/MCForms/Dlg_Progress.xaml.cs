@@ -95,7 +95,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
             UpdateProgress(0, "Initializing", 0, "Initializing");
             double pct = 0;
-            double PBO = 0;
+            double fileNumber = 0;
 
             UpdateProgress(pct, "Reading Configuration", pct, "Reading Configuration");
 
@@ -134,15 +134,15 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         linkedCompletedDocs.ForEach(x => docs.Remove(x));
                     }
 
-                    PBO++;
+                    fileNumber++;
 
                     foreach (Document currdoc in docs)
                     {
                         var nextResult = new CheckResultVM(cfg, currdoc.PathName);
                         pct = 5;
-                        string header = "(" + PBO + "/" + RunOptions.FileList.Count + ") ";
+                        string header = "(" + fileNumber + "/" + RunOptions.FileList.Count + ") ";
                         header += currdoc == RevitDoc ? Path.GetFileName(currdoc.PathName) : "<Link> " + Path.GetFileName(currdoc.PathName);
-                        UpdateProgress(pct, "Beginning Section Checks", ((PBO - 1) / RunOptions.FileList.Count) * 100, header);
+                        UpdateProgress(pct, "Beginning Section Checks", ((fileNumber - 1) / RunOptions.FileList.Count) * 100, header);
 
                         double stepPct = 90 / nextResult.TotalActiveSections;
 
@@ -412,24 +412,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                 }
                                 return new ElementCategoryFilter(c.Id);
                             case FilterVM.Conditions.NotEqual:
-                                var ccc = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name != flt.Value).Select(x => x.Id).ToList();
-                                if (ccc != null && ccc.Count > 0)
+                                var otherCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name != flt.Value).Select(x => x.Id).ToList();
+                                if (otherCategoryIds != null && otherCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(ccc);
+                                    return new ElementMulticategoryFilter(otherCategoryIds);
                                 }
                                 break;
                             case FilterVM.Conditions.Contains:
-                                var ccd = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
-                                if (ccd != null && ccd.Count > 0)
+                                var containingCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
+                                if (containingCategoryIds != null && containingCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(ccd);
+                                    return new ElementMulticategoryFilter(containingCategoryIds);
                                 }
                                 break;
                             case FilterVM.Conditions.DoesNotContain:
-                                var cce = RevDoc.Settings.Categories.Cast<Category>().Where(x => !x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
-                                if (cce != null && cce.Count > 0)
+                                var notContainingCategoryIds = RevDoc.Settings.Categories.Cast<Category>().Where(x => !x.Name.Contains(flt.Value)).Select(x => x.Id).ToList();
+                                if (notContainingCategoryIds != null && notContainingCategoryIds.Count > 0)
                                 {
-                                    return new ElementMulticategoryFilter(cce);
+                                    return new ElementMulticategoryFilter(notContainingCategoryIds);
                                 }
                                 break;
                         }
@@ -438,13 +438,13 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 /*DesignOption*/
                 case FilterVM.Categories.DesignOption:
-                    var ddo = new FilteredElementCollector(RevDoc).OfClass(typeof(DesignOption)).Cast<DesignOption>().ToList();
+                    var designOptions = new FilteredElementCollector(RevDoc).OfClass(typeof(DesignOption)).Cast<DesignOption>().ToList();
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
                         case FilterVM.Conditions.NotEqual:
-                            var dop1 = ddo.Where(x => x.Name.Replace("(primary)", string.Empty).Trim() == flt.Value.Trim()).FirstOrDefault();
-                            if (dop1 == null)
+                            var designOption = designOptions.Where(x => x.Name.Replace("(primary)", string.Empty).Trim() == flt.Value.Trim()).FirstOrDefault();
+                            if (designOption == null)
                             {
                                 flt.Check.ParentSection.HasError = true;
                                 flt.Check.ParentSection.ErrorMessage = "Could not find design option '" + flt.Value + "'";
@@ -452,59 +452,59 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             }
                             if (flt.Condition == FilterVM.Conditions.Equal)
                             {
-                                return new ElementDesignOptionFilter(dop1.Id);
+                                return new ElementDesignOptionFilter(designOption.Id);
                             }
-                            return new ElementDesignOptionFilter(dop1.Id, true);
+                            return new ElementDesignOptionFilter(designOption.Id, true);
                         case FilterVM.Conditions.Contains:
-                            List<ElementFilter> dop1ls = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
+                            List<ElementFilter> containsFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
                             {
-                                dop1ls.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                containsFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (dop1ls.Count > 0)
+                            if (containsFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(dop1ls);
+                                return new LogicalOrFilter(containsFilters);
                             }
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            List<ElementFilter> dop1lx = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => !x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
+                            List<ElementFilter> notContainsFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => !x.Name.Replace("(primary)", string.Empty).Trim().Contains(flt.Value)))
                             {
-                                dop1lx.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                notContainsFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (dop1lx.Count > 0)
+                            if (notContainsFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(dop1lx);
+                                return new LogicalOrFilter(notContainsFilters);
                             }
                             break;
 
                         case FilterVM.Conditions.Defined:
-                            List<ElementFilter> ddo2ls = new List<ElementFilter>();
-                            foreach (var dop1x in ddo)
+                            List<ElementFilter> definedFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions)
                             {
-                                ddo2ls.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                definedFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (ddo2ls.Count > 0)
+                            if (definedFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(ddo2ls);
+                                return new LogicalOrFilter(definedFilters);
                             }
                             break;
                         case FilterVM.Conditions.Undefined:
-                            var parameterId = new ElementId((BuiltInParameter)(-1013201));
+                            var parameterId = new ElementId(BuiltInParameter.DESIGN_OPTION_ID);
                             var valueProvider = new ParameterValueProvider(parameterId);
                             var evaluator = new FilterNumericEquals();
                             var filterRule = new FilterElementIdRule(valueProvider, evaluator, ElementId.InvalidElementId);
                             return new ElementParameterFilter(filterRule);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            List<ElementFilter> ddo2fs = new List<ElementFilter>();
-                            foreach (var dop1x in ddo.Where(x => re.IsMatch(x.Name.Replace("(primary)", string.Empty).Trim())))
+                            List<ElementFilter> matchesFilters = new List<ElementFilter>();
+                            foreach (var option in designOptions.Where(x => re.IsMatch(x.Name.Replace("(primary)", string.Empty).Trim())))
                             {
-                                ddo2fs.Add(new ElementDesignOptionFilter(dop1x.Id));
+                                matchesFilters.Add(new ElementDesignOptionFilter(option.Id));
                             }
-                            if (ddo2fs.Count > 0)
+                            if (matchesFilters.Count > 0)
                             {
-                                return new LogicalOrFilter(ddo2fs);
+                                return new LogicalOrFilter(matchesFilters);
                             }
                             break;
                     }
@@ -517,33 +517,33 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         return null;
                     }
                     List<Element> LElems = new FilteredElementCollector(RevDoc).OfClass(typeof(Autodesk.Revit.DB.Family)).ToList();
-                    List<Family> DLElems = null;
+                    List<Family> matchingFamilies = null;
                     if (flt.Condition == FilterVM.Conditions.Equal)
                     {
-                        DLElems = LElems.Where(x => x.Name == flt.Value).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name == flt.Value).Cast<Family>().ToList();
                     }
                     if (flt.Condition == FilterVM.Conditions.NotEqual)
                     {
-                        DLElems = LElems.Where(x => x.Name != flt.Value).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name != flt.Value).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.Contains)
                     {
-                        DLElems = LElems.Where(x => x.Name.Contains(flt.Value)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.DoesNotContain)
                     {
-                        DLElems = LElems.Where(x => !x.Name.Contains(flt.Value)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => !x.Name.Contains(flt.Value)).Cast<Family>().ToList();
                     }
                     else if (flt.Condition == FilterVM.Conditions.Matches)
                     {
                         var re = new Regex(flt.Value);
-                        DLElems = LElems.Where(x => re.IsMatch(x.Name)).Cast<Family>().ToList();
+                        matchingFamilies = LElems.Where(x => re.IsMatch(x.Name)).Cast<Family>().ToList();
                     }
 
-                    if (DLElems != null && DLElems.Count > 0)
+                    if (matchingFamilies != null && matchingFamilies.Count > 0)
                     {
                         List<ElementFilter> filter = new List<ElementFilter>();
-                        DLElems.ForEach((x) =>
+                        matchingFamilies.ForEach((x) =>
                         {
                             filter.Add(new FamilySymbolFilter(x.Id));
                             foreach (ElementId idr in x.GetFamilySymbolIds())
@@ -564,8 +564,8 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.TypeOrInstance:
-                    bool fisym = bool.Parse(flt.Value);
-                    if (fisym)
+                    bool isElementType = bool.Parse(flt.Value);
+                    if (isElementType)
                     {
                         return new ElementIsElementTypeFilter();
                     }
@@ -582,20 +582,20 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         switch (flt.Condition)
                         {
                             case FilterVM.Conditions.Equal:
-                                filteredLevels = LLevels.Where(x => x.Name == flt.Value).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name == flt.Value).ToList();
                                 break;
                             case FilterVM.Conditions.NotEqual:
-                                filteredLevels = LLevels.Where(x => x.Name != flt.Value).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name != flt.Value).ToList();
                                 break;
                             case FilterVM.Conditions.Contains:
-                                filteredLevels = LLevels.Where(x => x.Name.Contains(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => x.Name.Contains(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.DoesNotContain:
-                                filteredLevels = LLevels.Where(x => !x.Name.Contains(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => !x.Name.Contains(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.Matches:
                                 var re = new Regex(flt.Value);
-                                filteredLevels = LLevels.Where(x => re.IsMatch(x.Name)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => re.IsMatch(x.Name)).ToList();
                                 break;
                             case FilterVM.Conditions.Defined:
                                 filteredLevels = LLevels;
@@ -613,22 +613,22 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         switch (flt.Condition)
                         {
                             case FilterVM.Conditions.Equal:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.NotEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.LessThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).ToList();
                                 break;
                             case FilterVM.Conditions.LessOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).Cast<Level>().ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).ToList();
                                 break;
                         }
                     }
@@ -685,24 +685,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case FilterVM.Categories.PhaseCreated:
                 case FilterVM.Categories.PhaseDemolished:
                     //if filtering on phase status, we need to find the phase then create the filter
-                    List<Phase> ph = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().ToList();
-                    List<Phase> phr = null;
+                    List<Phase> phases = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().ToList();
+                    List<Phase> matchingPhases = null;
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            phr = ph.Where(x => x.Name == flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name == flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            phr = ph.Where(x => x.Name != flt.Value).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name != flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            phr = ph.Where(x => x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            phr = ph.Where(x => !x.Name.Contains(flt.Value)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.Defined:
-                            phr = ph;
+                            matchingPhases = phases;
                             break;
                         case FilterVM.Conditions.Undefined:
                             var parameterId = new ElementId(flt.Category == FilterVM.Categories.PhaseDemolished ? BuiltInParameter.PHASE_DEMOLISHED : BuiltInParameter.PHASE_CREATED);
@@ -712,11 +712,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementParameterFilter(filterRule);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            phr = ph.Where(x => re.IsMatch(x.Name)).Cast<Phase>().ToList();
+                            matchingPhases = phases.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
-                    if (phr == null || phr.Count == 0)
+                    if (matchingPhases == null || matchingPhases.Count == 0)
                     {
                         if (flt.Condition == FilterVM.Conditions.Equal || flt.Condition == FilterVM.Conditions.NotEqual)
                         {
@@ -727,7 +727,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
 
                     List<ElementFilter> phase_filter = new List<ElementFilter>();
-                    foreach (Phase x in phr)
+                    foreach (Phase x in matchingPhases)
                     {
                         switch (flt.Category)
                         {
@@ -756,7 +756,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 case FilterVM.Categories.PhaseStatus:
                     var thePhase = new FilteredElementCollector(RevDoc).OfClass(typeof(Phase)).Cast<Phase>().FirstOrDefault(x => x.Name == flt.Property);
-                    ElementFilter vfilter = null;
+                    ElementFilter phaseStatusFilter = null;
                     if (thePhase == null)
                     {
                         flt.Check.ParentSection.HasError = true;
@@ -765,8 +765,8 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     }
                     try
                     {
-                        var viewStatus = (ElementOnPhaseStatus)Enum.Parse(typeof(ElementOnPhaseStatus), flt.Value);
-                        vfilter = new ElementPhaseStatusFilter(thePhase.Id, viewStatus);
+                        var phaseStatus = (ElementOnPhaseStatus)Enum.Parse(typeof(ElementOnPhaseStatus), flt.Value);
+                        phaseStatusFilter = new ElementPhaseStatusFilter(thePhase.Id, phaseStatus);
                     }
                     catch
                     {
@@ -775,7 +775,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         break;
                     }
 
-                    return vfilter;
+                    return phaseStatusFilter;
 
                 case FilterVM.Categories.View:
                     if (flt.Property == "Is Defined")
@@ -795,16 +795,16 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            filteredViewList = viewList.Where(x => x.Name == flt.Value).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name == flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            filteredViewList = viewList.Where(x => x.Name != flt.Value).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name != flt.Value).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            filteredViewList = viewList.Where(x => x.Name.Contains(flt.Value)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            filteredViewList = viewList.Where(x => !x.Name.Contains(flt.Value)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
                         case FilterVM.Conditions.Defined:
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId, true);
@@ -812,7 +812,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                             return new ElementOwnerViewFilter(ElementId.InvalidElementId);
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            filteredViewList = viewList.Where(x => re.IsMatch(x.Name)).Cast<View>().ToList();
+                            filteredViewList = viewList.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
@@ -847,33 +847,33 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     break;
 
                 case FilterVM.Categories.Workset:
-                    var wp = new FilteredWorksetCollector(RevDoc).Cast<Workset>().ToList();
-                    List<Workset> wfp = null;
+                    var worksets = new FilteredWorksetCollector(RevDoc).ToList();
+                    List<Workset> matchingWorksets = null;
                     switch (flt.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            wfp = wp.Where(x => x.Name == flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name == flt.Value).ToList();
                             break;
 
                         case FilterVM.Conditions.NotEqual:
-                            wfp = wp.Where(x => x.Name != flt.Value).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name != flt.Value).ToList();
                             break;
 
                         case FilterVM.Conditions.Contains:
-                            wfp = wp.Where(x => x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => x.Name.Contains(flt.Value)).ToList();
                             break;
 
                         case FilterVM.Conditions.DoesNotContain:
-                            wfp = wp.Where(x => !x.Name.Contains(flt.Value)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => !x.Name.Contains(flt.Value)).ToList();
                             break;
 
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(flt.Value);
-                            wfp = wp.Where(x => re.IsMatch(x.Name)).Cast<Workset>().ToList();
+                            matchingWorksets = worksets.Where(x => re.IsMatch(x.Name)).ToList();
                             break;
                     }
 
-                    if (wfp == null || wfp.Count == 0)
+                    if (matchingWorksets == null || matchingWorksets.Count == 0)
                     {
                         if (flt.Condition == FilterVM.Conditions.NotEqual || flt.Condition == FilterVM.Conditions.Equal)
                         {
@@ -883,24 +883,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         break;
                     }
 
-                    List<ElementFilter> dw_filter = new List<ElementFilter>();
-                    wfp.ForEach((x) =>
+                    List<ElementFilter> workset_filter = new List<ElementFilter>();
+                    matchingWorksets.ForEach((x) =>
                     {
-                        dw_filter.Add(new ElementWorksetFilter(x.Id));
+                        workset_filter.Add(new ElementWorksetFilter(x.Id));
                     });
 
-                    if (dw_filter.Count > 0)
+                    if (workset_filter.Count > 0)
                     {
-                        switch (dw_filter.Count)
+                        switch (workset_filter.Count)
                         {
                             case 0:
                                 return null;
 
                             case 1:
-                                return dw_filter[0];
+                                return workset_filter[0];
 
                             default:
-                                return new LogicalOrFilter(dw_filter);
+                                return new LogicalOrFilter(workset_filter);
                         }
                     }
                     break;
@@ -927,15 +927,15 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case FilterVM.Categories.APIType:
                     try
                     {
-                        var cla = typeof(Autodesk.Revit.DB.Element).Assembly.GetType(flt.Value);
-                        if (cla == null)
+                        var apiClass = typeof(Autodesk.Revit.DB.Element).Assembly.GetType(flt.Value);
+                        if (apiClass == null)
                         {
                             flt.Check.ParentSection.HasError = true;
                             flt.Check.ParentSection.ErrorMessage = "Could not find class in Revit API assembly with declaration '" + flt.Value + "'";
                         }
                         else
                         {
-                            return new ElementClassFilter(cla);
+                            return new ElementClassFilter(apiClass);
                         }
                     }
                     catch
@@ -1012,34 +1012,34 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                 foreach (var currFilter in groups.SubGroups)
                 {
-                    List<ElementFilter> proRevFilter = new List<ElementFilter>();
-                    var pro = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Included).ToList();
-                    var inclusionCategory = GetInclusionFilter(RevitDoc, pro);
+                    List<ElementFilter> revitFilters = new List<ElementFilter>();
+                    var inclusionFilters = currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Category && x.Condition == FilterVM.Conditions.Included).ToList();
+                    var inclusionCategory = GetInclusionFilter(RevitDoc, inclusionFilters);
                     if (inclusionCategory != null)
                     {
-                        proRevFilter.Add(inclusionCategory);
+                        revitFilters.Add(inclusionCategory);
                     }
 
-                    foreach (var flt in currFilter.Filters.Except(pro))
+                    foreach (var flt in currFilter.Filters.Except(inclusionFilters))
                     {
                         var revFilter = GetRevitFilter(RevitDoc, flt);
                         if (revFilter != null)
                         {
-                            proRevFilter.Add(revFilter);
+                            revitFilters.Add(revFilter);
                         }
                     }
 
                     List<Element> elem = null;
-                    switch (proRevFilter.Count)
+                    switch (revitFilters.Count)
                     {
                         case 0:
                             elem = isFirst ? new List<Element>() : inc;
                             break;
                         case 1:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(proRevFilter[0]).ToList();
+                            elem = new FilteredElementCollector(RevitDoc).WherePasses(revitFilters[0]).ToList();
                             break;
                         default:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(proRevFilter)).ToList();
+                            elem = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(revitFilters)).ToList();
                             break;
                     }
 
@@ -1214,7 +1214,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             var Types = elems.Where(x => x is ElementType);
             var Insts = elems.Select(x => x.GetTypeId()).Where(x => x != ElementId.InvalidElementId).GroupBy(x => x.IntegerValue).Select(x => x.First()).Select(revitDoc.GetElement).Where(x => x != null);
 
-            var el2 = Types.Concat(Insts).GroupBy(x => x.Id).Select(x => x.First()).ToList();
+            var elementTypes = Types.Concat(Insts).GroupBy(x => x.Id).Select(x => x.First()).ToList();
 
             foreach (var f in typeFilters)
             {
@@ -1223,24 +1223,24 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (f.Condition)
                     {
                         case FilterVM.Conditions.Equal:
-                            var keepTypesEqual = el2.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
+                            var keepTypesEqual = elementTypes.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesEqual.Contains(x.Id) || keepTypesEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.NotEqual:
-                            var removeTypesNotEqual = el2.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
+                            var removeTypesNotEqual = elementTypes.Where(x => x.Name == f.Value).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotEqual.Contains(x.Id) && !removeTypesNotEqual.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.Contains:
-                            var keepTypesContains = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
+                            var keepTypesContains = elementTypes.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesContains.Contains(x.Id) || keepTypesContains.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.DoesNotContain:
-                            var removeTypesNotContain = el2.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
+                            var removeTypesNotContain = elementTypes.Where(x => x.Name.Contains(f.Value)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => !removeTypesNotContain.Contains(x.Id) && !removeTypesNotContain.Contains(x.GetTypeId())).ToList();
                             break;
                         case FilterVM.Conditions.Matches:
                             var re = new Regex(f.Value);
-                            var keepTypesWild = el2.Where(x => re.IsMatch(x.Name)).Select(x => x.Id).ToList();
+                            var keepTypesWild = elementTypes.Where(x => re.IsMatch(x.Name)).Select(x => x.Id).ToList();
                             elems = elems.Where(x => keepTypesWild.Contains(x.Id) || keepTypesWild.Contains(x.GetTypeId())).ToList();
                             break;
                     }
@@ -1741,8 +1741,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             try
             {
                 CloseFile = true;
-                var RevitDoc = sharedRevit.RevitApp.Application.OpenDocumentFile(fs.FilePath);
-                return RevitDoc;
+                return sharedRevit.RevitApp.Application.OpenDocumentFile(fs.FilePath);
             }
             catch (Exception ex)
             {
