@@ -242,13 +242,13 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             ReportingResultVM ret = new ReportingResultVM(ck.Name, ck.Description);
 
             //Collect all area schemes
-            List<Element> styles = ObjectRetrieval.GetByClass(typeof(AreaScheme), Doc);
+            List<Element> schemes = ObjectRetrieval.GetByClass(typeof(AreaScheme), Doc);
 
             //Create a result and add items as necessary
             FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
             //Add each area scheme to the report
-            foreach (Element g in styles)
+            foreach (Element g in schemes)
             {
                 ElementReportVM er = new ElementReportVM(g.Name, g.Id.IntegerValue, 1, false);
                 fi.AddListItem(er);

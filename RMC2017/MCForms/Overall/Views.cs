@@ -17,11 +17,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
 
                 //Get the views not on sheets and templates
                 IEnumerable<View> views = ObjectRetrieval.GetAllViews(Doc, true).Where(x => !x.IsTemplate).Where(x => !(x is ViewSchedule));
-                List<View> views2 = views.Where(x => x.get_Parameter(BuiltInParameter.VIEWPORT_SHEET_NUMBER).AsString() == null).ToList();
+                List<View> viewsNotOnSheets = views.Where(x => x.get_Parameter(BuiltInParameter.VIEWPORT_SHEET_NUMBER).AsString() == null).ToList();
 
                 //Create a result and add items as necessary
                 FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
-                foreach (View vv in views2)
+                foreach (View vv in viewsNotOnSheets)
                 {
                     fi.AddListItem(new ElementReportVM(sharedRevit.GetViewName(vv), vv.Id.IntegerValue, 1, false));
                 }
