@@ -106,11 +106,11 @@ namespace DORRENO.Revit.ModelChecker.MCCommands
                         sb.SetDocumentation("The extensible storage data related to the Revit Model Checker.");
                         sb.SetVendorId("ADSK");
 
-                        FieldBuilder builder = sb.AddSimpleField("ConfigPath", typeof(string));
-                        builder.SetDocumentation("The current path to the configuration file.");
+                        FieldBuilder configPathField = sb.AddSimpleField("ConfigPath", typeof(string));
+                        configPathField.SetDocumentation("The current path to the configuration file.");
 
-                        FieldBuilder builder2 = sb.AddSimpleField("LastReport", typeof(string));
-                        builder2.SetDocumentation("The xml string giving data from the last report in this file");
+                        FieldBuilder lastReportField = sb.AddSimpleField("LastReport", typeof(string));
+                        lastReportField.SetDocumentation("The xml string giving data from the last report in this file");
                       
                         _schema = sb.Finish();
                         attachEntity();
@@ -128,11 +128,11 @@ namespace DORRENO.Revit.ModelChecker.MCCommands
         {
             Entity ent = new Entity(_schema);
 
-            Field fld = _schema.GetField("ConfigPath");
-            Field fld2 = _schema.GetField("LastReport");
+            Field configPathField = _schema.GetField("ConfigPath");
+            Field lastReportField = _schema.GetField("LastReport");
 
-            ent.Set<string>(fld, "");
-            ent.Set<string>(fld2, "");
+            ent.Set<string>(configPathField, "");
+            ent.Set<string>(lastReportField, "");
 
             ProjectInfo pi = revitDoc.Document.ProjectInformation;
             pi.SetEntity(ent);
