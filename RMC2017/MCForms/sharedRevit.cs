@@ -54,8 +54,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 { return null; }
                 else if(e is FamilySymbol)
                 {
-                    FamilySymbol fs = (FamilySymbol)e;
-                    return fs;
+                    return (FamilySymbol)e;
                 }
                 else
                 { return null; }

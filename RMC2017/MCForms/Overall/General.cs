@@ -20,14 +20,12 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 decimal totalSize = 0;
                 FileResultVM fi = new FileResultVM(RevDoc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
-                String resultOutput;
                 if (File.Exists(RevDoc.PathName))
                 {
                     FileInfo fileInfo = new FileInfo(RevDoc.PathName);
                     decimal d = (decimal)fileInfo.Length / (1024 * 1024);
                     totalSize += d;
-                    resultOutput = Math.Round(d, 2) + " MB";
-                    fi.DisplayOverride = resultOutput;
+                    fi.DisplayOverride = Math.Round(d, 2) + " MB";
                 }
                 else
                 {
@@ -36,8 +34,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
                 //Add the file result to the reporting result
                 ret.AddResult(fi);
 
-                string totalDisplay = Math.Round(totalSize, 2) + " MB";
-                ret.TotalDisplay = totalDisplay;
+                ret.TotalDisplay = Math.Round(totalSize, 2) + " MB";
 
 
                 //Add the completed reporting result to the section
