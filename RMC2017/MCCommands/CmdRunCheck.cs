@@ -90,15 +90,13 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
 
             //Get the result
             if (progress.CheckResults != null) {
-                string sXML = XmlInterface.GenerateXML(progress.CheckResults);
-                myManager.setFieldData("LastReport", sXML);
+                myManager.setFieldData("LastReport", XmlInterface.GenerateXML(progress.CheckResults));
 
                 //Share the revit application
                 sharedRevit.RevitApp = commandData.Application;
 
                 //Create window
-                ReportDialogVM myVM = progress.CheckResults;
-                Frm_Report dlg = new Frm_Report(myVM);
+                Frm_Report dlg = new Frm_Report(progress.CheckResults);
 
                 //Set owner for dialogs
                 WindowInteropHelper oReportWindow = new WindowInteropHelper(dlg);
