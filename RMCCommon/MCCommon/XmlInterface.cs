@@ -227,8 +227,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     {
                         fail.FailedElement = new ElementData()
                         {
-                            ID = child.Attributes["ElemID"].Value.ToString(),
-                            GenericElementName = child.Attributes["ElemName"].Value.ToString()
+                            ID = child.Attributes["ElemID"].Value,
+                            GenericElementName = child.Attributes["ElemName"].Value
                         };
                     }
                     fail.AllowShow = bool.Parse(child.Attributes["AllowShow"].Value);
@@ -241,11 +241,11 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         else if (failuresChild.Name == "ElementData")
                         {
                             fail.FailedElement = new ElementData();
-                            fail.FailedElement.ID = failuresChild.Attributes["ID"].Value.ToString();
-                            fail.FailedElement.FamilyName = failuresChild.Attributes["Family"].Value.ToString();
-                            fail.FailedElement.CategoryName = failuresChild.Attributes["Category"].Value.ToString();
-                            fail.FailedElement.TypeName = failuresChild.Attributes["Type"].Value.ToString();
-                            fail.FailedElement.GenericElementName = failuresChild.Attributes["GenericName"].Value.ToString();
+                            fail.FailedElement.ID = failuresChild.Attributes["ID"].Value;
+                            fail.FailedElement.FamilyName = failuresChild.Attributes["Family"].Value;
+                            fail.FailedElement.CategoryName = failuresChild.Attributes["Category"].Value;
+                            fail.FailedElement.TypeName = failuresChild.Attributes["Type"].Value;
+                            fail.FailedElement.GenericElementName = failuresChild.Attributes["GenericName"].Value;
                         }
                     }
                     sec.AddFailure(fail);
