@@ -545,17 +545,17 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 //Get root/config info
                 sharedData.Log.AddLine("Setting data from xml document, checking root and attributes", modCode, true);
 
-                XmlNode lNode = xDoc.LastChild;
+                XmlNode rootNode = xDoc.LastChild;
 
-                if(lNode.Attributes["AllowRequired"] != null){ AllowRequired = Boolean.Parse(lNode.Attributes["AllowRequired"].Value);}
+                if(rootNode.Attributes["AllowRequired"] != null){ AllowRequired = Boolean.Parse(rootNode.Attributes["AllowRequired"].Value);}
 
-                if (lNode.Attributes["Name"] != null) { ConfigName = lNode.Attributes["Name"].Value; }
+                if (rootNode.Attributes["Name"] != null) { ConfigName = rootNode.Attributes["Name"].Value; }
 
-                if(lNode.Attributes["Icon"] != null) { IconPath = lNode.Attributes["Icon"].Value; }
+                if(rootNode.Attributes["Icon"] != null) { IconPath = rootNode.Attributes["Icon"].Value; }
 
-                if(lNode.Attributes["Image"] != null) { ImagePath = lNode.Attributes["Image"].Value; }
+                if(rootNode.Attributes["Image"] != null) { ImagePath = rootNode.Attributes["Image"].Value; }
 
-                if(lNode.Attributes["SampleModel"] != null) { SampleModelPath = lNode.Attributes["SampleModel"].Value; }
+                if(rootNode.Attributes["SampleModel"] != null) { SampleModelPath = rootNode.Attributes["SampleModel"].Value; }
 
                 //Get headings
                 sharedData.Log.AddLine("Getting headings", modCode, true);
@@ -570,8 +570,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
                     foreach (XmlNode cnd in hd.ChildNodes)
                     {
-                        SectionVM s = createChildStructure(cnd, h);
-                        h.AddSection(s);
+                        h.AddSection(createChildStructure(cnd, h));
                     }
 
                     //add heading to collection
@@ -606,9 +605,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         sc.Title = atr.Value;
                         break;
                     case "IsChecked":
-                        bool b = true;
-                        bool.TryParse(atr.Value, out b);
-                        sc.IsChecked = b;
+                        bool isChecked = true;
+                        bool.TryParse(atr.Value, out isChecked);
+                        sc.IsChecked = isChecked;
                         break;
                     case "Description":
                         sc.Description = atr.Value;
@@ -623,8 +622,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 {
                     case "Section":
                         sharedData.Log.AddLine("Parsing section node", modCode, true);
-                        SectionVM ns = createChildStructure(cnd, hd);
-                        sc.AddSection(ns);
+                        sc.AddSection(createChildStructure(cnd, hd));
                         break;
                     case "Check":
                         sharedData.Log.AddLine("Parsing check node", modCode, true);
@@ -682,14 +680,14 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         ck.SelectedCheck = ck.CheckTypeOptions.Where(x => x.CheckType == typ).FirstOrDefault();
                         break;
                     case "IsRequired":
-                        bool b = false;
-                        bool.TryParse(atr.Value, out b);
-                        ck.IsRequired = b;
+                        bool isRequired = false;
+                        bool.TryParse(atr.Value, out isRequired);
+                        ck.IsRequired = isRequired;
                         break;
                     case "IsChecked":
-                        bool c = true;
-                        bool.TryParse(atr.Value, out c);
-                        ck.IsChecked = c;
+                        bool isChecked = true;
+                        bool.TryParse(atr.Value, out isChecked);
+                        ck.IsChecked = isChecked;
                         break;
                 }
             }
@@ -700,12 +698,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 switch (cnd.Name)
                 {
                     case "Check":
-                        CheckVM nc = createCheck(cnd, ck);
-                        ck.AddOption(nc);
+                        ck.AddOption(createCheck(cnd, ck));
                         break;
                     case "Filter":
-                        var flt = createFilter(cnd, ck);
-                        ck.Filters.Add(flt);
+                        ck.Filters.Add(createFilter(cnd, ck));
                         break;
                 }
             }
@@ -829,8 +825,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
                 foreach (SectionVM scn in vm.Sections)
                 {
-                    XmlNode nSc = CreateXmlSection(scn, xDoc);
-                    nHead.AppendChild(nSc);
+                    nHead.AppendChild(CreateXmlSection(scn, xDoc));
                 }
             }
 
@@ -864,14 +859,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             foreach(SectionVM subScn in sc.SubSections)
             {
-                XmlNode n = CreateXmlSection(subScn, xDoc);
-                scn.AppendChild(n);
+                scn.AppendChild(CreateXmlSection(subScn, xDoc));
             }
 
             foreach(CheckVM ck in sc.Checks)
             {
-                XmlNode n = CreateXmlCheck(ck, xDoc);
-                scn.AppendChild(n);
+                scn.AppendChild(CreateXmlCheck(ck, xDoc));
             }
 
             sharedData.Log.AddLine("Finished section '" + sc.NameTitleText + "', returning", modCode, true);
@@ -926,14 +919,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             foreach (CheckVM sck in ck.Options)
             {
-                XmlNode n = CreateXmlCheck(sck, xDoc);
-                nck.AppendChild(n);
+                nck.AppendChild(CreateXmlCheck(sck, xDoc));
             }
 
             foreach (FilterVM flt in ck.Filters)
             {
-                XmlNode fn = CreateXmlFilter(flt, xDoc);
-                nck.AppendChild(fn);
+                nck.AppendChild(CreateXmlFilter(flt, xDoc));
             }
 
             sharedData.Log.AddLine("Completed check '" + ck.Name + "', returning", modCode, true);
@@ -1033,16 +1024,16 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         
         private ImageSource LoadImage(string storedPath)
         {
-            ImageSource _logo = null;
+            ImageSource image = null;
             if (File.Exists(storedPath) || storedPath.StartsWith("http"))
             {
                 try
                 {
-                    _logo = new System.Windows.Media.Imaging.BitmapImage(new Uri(storedPath, UriKind.RelativeOrAbsolute));
+                    image = new System.Windows.Media.Imaging.BitmapImage(new Uri(storedPath, UriKind.RelativeOrAbsolute));
                 }
                 catch
                 {
-                    _logo = null;
+                    image = null;
                 }
             }
             else
@@ -1059,15 +1050,15 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 try
                 {
                     var fullPath = Path.Combine(sharedData.SetupInfo.TemplateFolder, pathToFind);
-                    _logo = new BitmapImage(new Uri(fullPath, UriKind.RelativeOrAbsolute));
+                    image = new BitmapImage(new Uri(fullPath, UriKind.RelativeOrAbsolute));
                 }
                 catch
                 {
-                    _logo = null;
+                    image = null;
                 }
             }
 
-            return _logo;
+            return image;
         }
     }
 }

@@ -183,8 +183,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             ReportDialogVM results = new ReportDialogVM();
             if (allResults == null)
             {
-                allResults = doc.GetElementsByTagName("Report").Item(0);
-                results.AddResult(CreateFileResult(allResults));
+                results.AddResult(CreateFileResult(doc.GetElementsByTagName("Report").Item(0)));
             }
             else
             {
@@ -292,10 +291,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         }
         private static CheckResultVM CreateFileResult(XmlNode nd)
         {
-            string f = nd.Attributes["RevitFile"].Value;
-            string d = nd.Attributes["RunDate"].Value;
-            string c = nd.Attributes["ConfigFile"].Value;
-            CheckResultVM res = new CheckResultVM(f, c, d);
+            string revitFile = nd.Attributes["RevitFile"].Value;
+            string runDate = nd.Attributes["RunDate"].Value;
+            string configFile = nd.Attributes["ConfigFile"].Value;
+            CheckResultVM res = new CheckResultVM(revitFile, configFile, runDate);
             if (nd.ChildNodes[0].Name == "Heading")
             {
                 foreach (XmlNode headingNode in nd.ChildNodes)
@@ -303,8 +302,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     HeadingVM head = new HeadingVM(headingNode.Attributes["HeadingText"].Value, null, "");
                     foreach (XmlNode section in headingNode.ChildNodes)
                     {
-                        SectionVM sec = CreateSection(section, head);
-                        head.AddSection(sec);
+                        head.AddSection(CreateSection(section, head));
                     }
                     res.Headings.Add(head);
                 }
@@ -314,8 +312,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 HeadingVM head = new HeadingVM("Attachment F Sections",null, "");
                 foreach (XmlNode section in nd.ChildNodes)
                 {
-                    SectionVM sec = CreateSection(section, head);
-                    head.AddSection(sec);
+                    head.AddSection(CreateSection(section, head));
                 }
                 res.Headings.Add(head);
             }
