@@ -291,7 +291,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         return null;
       }
       List<DependencyObject> children = new List<DependencyObject>();
-      for (int childIndex = 0; childIndex <= VisualTreeHelper.GetChildrenCount(parent) - 1; childIndex++)
+      for (int childIndex = 0; childIndex < VisualTreeHelper.GetChildrenCount(parent); childIndex++)
       {
         DependencyObject child = VisualTreeHelper.GetChild(parent, childIndex);
         if (child != null)
@@ -311,15 +311,15 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
     }
     private bool validateDetails()
     {
-      List<DependencyObject> tb = this.findVisualChildren<TextBox>(this.IC_ConfigDetail);
-      if (tb == null)
+      List<DependencyObject> textBoxes = this.findVisualChildren<TextBox>(this.IC_ConfigDetail);
+      if (textBoxes == null)
       {
         return true;
       }
       bool isInvalid = false;
-      foreach (TextBox t in tb)
+      foreach (TextBox textBox in textBoxes)
       {
-        BindingExpression exp = t.GetBindingExpression(TextBox.TextProperty);
+        BindingExpression exp = textBox.GetBindingExpression(TextBox.TextProperty);
         if (exp.HasError)
         {
           isInvalid = true;
@@ -339,7 +339,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
     private bool checkDirty()
     {
-      if (validateDetails() == false)
+      if (!validateDetails())
       {
         return false;
       }
@@ -392,12 +392,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
       dlg.OverwritePrompt = true;
       dlg.Title = "Path for New File";
       bool? result = dlg.ShowDialog();
-      if (result.GetValueOrDefault() == false || result.HasValue == false)
+      if (result != true)
       {
         return false;
       }
       string dir = System.IO.Path.GetDirectoryName(dlg.FileName);
-      if (Directory.Exists(dir) == false)
+      if (!Directory.Exists(dir))
       {
         try
         {
@@ -465,7 +465,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
     {
       if (this.IC_ConfigDetail != null)
       {
-        if (this.validateDetails() == false)
+        if (!this.validateDetails())
         {
           e.Handled = true;
           return;
@@ -481,7 +481,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
       {
         return;
       }
-      if (this.checkDirty() == false)
+      if (!this.checkDirty())
       {
         e.Cancel = true;
         return;

@@ -258,7 +258,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     DO.Icon = myVM.MainIcon;
                     DO.Title = myVM.WindowTitle.Replace("Report", "Overwrite?");
  
-                    if ((bool)DO.ShowDialog() == false)
+                    if (DO.ShowDialog() == false)
                         return;
 
                 }

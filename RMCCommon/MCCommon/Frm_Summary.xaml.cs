@@ -144,7 +144,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             if ((bool)SFD.ShowDialog())
             {
-                ht.SaveFile(ht.GenerateSummary((ConfigurationVM)DataContext), SFD.FileName);
+                ht.SaveFile(ht.GenerateSummary(Vm), SFD.FileName);
 
                 //open summary after completion
                 Process.Start(SFD.FileName);
