@@ -221,7 +221,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
             get
             {
-                return !((from x in this.Headings.SelectMany(x => x.Sections) where x.Result == sharedData.CheckResults.Report select x).FirstOrDefault() == null);
+                return (from x in this.Headings.SelectMany(x => x.Sections) where x.Result == sharedData.CheckResults.Report select x).FirstOrDefault() != null;
             }
         }
 
@@ -237,7 +237,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
             get
             {
-                return !((from x in this.Headings.SelectMany(x => x.Sections) where x.Result == sharedData.CheckResults.Error select x).FirstOrDefault() == null);
+                return (from x in this.Headings.SelectMany(x => x.Sections) where x.Result == sharedData.CheckResults.Error select x).FirstOrDefault() != null;
             }
         }
 
@@ -428,12 +428,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
             foreach (HeadingVM headingVM in activeHeadings)
             {
-                HeadingVM tempHeading = new HeadingVM(headingVM.HeadingText, this._config, ""); //new heading without the sections
-                this.Headings.Add(tempHeading); //add new heading to results output
+                HeadingVM resultHeading = new HeadingVM(headingVM.HeadingText, this._config, ""); //new heading without the sections
+                this.Headings.Add(resultHeading); //add new heading to results output
 
                 foreach (SectionVM sectOriginal in headingVM.ActiveSections)
                 {
-                    tempHeading.AddSection(sectOriginal.Clone(tempHeading, this._config)); //adds the individual blueprint sections under new heading
+                    resultHeading.AddSection(sectOriginal.Clone(resultHeading, this._config)); //adds the individual blueprint sections under new heading
                 }
             }
         }

@@ -46,8 +46,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 case FilterVM.ValidationTypes.None:
                     return new ValidationResult(true, null);
                 case FilterVM.ValidationTypes.Numeric:
-                    double temp2;
-                    if (double.TryParse(inputStr, out temp2)) { return new ValidationResult(true, null); }
+                    double number;
+                    if (double.TryParse(inputStr, out number)) { return new ValidationResult(true, null); }
                     else { return new ValidationResult(false, "Entered text could not be converted to a number."); }
                 default:
                     return new ValidationResult(false, "Unknown validation error, please contact program creator");

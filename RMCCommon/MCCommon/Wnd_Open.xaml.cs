@@ -21,10 +21,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             InitializeComponent();
 
             this.DataContext = new OpenVM();
-            CommandBinding cb = new CommandBinding(cmdBrowse, new ExecutedRoutedEventHandler(exec_Browse), new CanExecuteRoutedEventHandler(avail_Always));
+            CommandBinding cbBrowse = new CommandBinding(cmdBrowse, new ExecutedRoutedEventHandler(exec_Browse), new CanExecuteRoutedEventHandler(avail_Always));
             CommandBinding cbOK = new CommandBinding(cmdOK, new ExecutedRoutedEventHandler(exec_OK), new CanExecuteRoutedEventHandler(avail_ValidData));
             CommandBinding cbCancel = new CommandBinding(cmdCancel, new ExecutedRoutedEventHandler(exec_Cancel), new CanExecuteRoutedEventHandler(avail_Always));
-            this.CommandBindings.Add(cb);
+            this.CommandBindings.Add(cbBrowse);
             this.CommandBindings.Add(cbOK);
             this.CommandBindings.Add(cbCancel);
 

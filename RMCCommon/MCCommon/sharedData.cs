@@ -327,50 +327,50 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 		{
 			List<string> values = GetValuesFromEmbeddedTxt("DORRENO.Revit.ModelChecker.MCCommon.CategoryReference.csv");
 			List<CategoryData> results = new List<CategoryData>();
-			foreach (string str in values)
+			foreach (string line in values)
 			{
 				// first split csv 
-				string[] valuesSplit = str.Split(new char[] { ',' });
+				string[] valuesSplit = line.Split(new char[] { ',' });
 				if (string.IsNullOrEmpty(valuesSplit[0])) continue;
 
 				// instantiate the data
-				CategoryData o = new CategoryData() { BICValue = valuesSplit[0] };
+				CategoryData category = new CategoryData() { BICValue = valuesSplit[0] };
 
 				// get the display name and parent value
 				if (valuesSplit[1].Contains(":"))
 				{
 					string[] names = valuesSplit[1].Split(new char[] { ':' });
-					o.ParentName = names[0].Trim();
-					o.Name = names[1].Trim();
+					category.ParentName = names[0].Trim();
+					category.Name = names[1].Trim();
 				}
 				else
 				{
-					o.ParentName = string.Empty;
-					o.Name = valuesSplit[1];
+					category.ParentName = string.Empty;
+					category.Name = valuesSplit[1];
 				}
 
 				// determine category booleans
 				if (string.IsNullOrEmpty(valuesSplit[2]))
 				{
-					o.IsArchitectural = false;
-					o.IsMEP = false;
-					o.IsStructural = false;
-					o.IsAnnotative = false;
-					o.IsDatum = false;
-					o.IsView = false;
+					category.IsArchitectural = false;
+					category.IsMEP = false;
+					category.IsStructural = false;
+					category.IsAnnotative = false;
+					category.IsDatum = false;
+					category.IsView = false;
 				}
 				else
 				{
-					o.IsArchitectural = valuesSplit[2].Contains("AR");
-					o.IsMEP = valuesSplit[2].Contains("ME");
-					o.IsStructural = valuesSplit[2].Contains("ST");
-					o.IsAnnotative = valuesSplit[2].Contains("AN");
-					o.IsDatum = valuesSplit[2].Contains("DA");
-					o.IsView = valuesSplit[2].Contains("VW");
+					category.IsArchitectural = valuesSplit[2].Contains("AR");
+					category.IsMEP = valuesSplit[2].Contains("ME");
+					category.IsStructural = valuesSplit[2].Contains("ST");
+					category.IsAnnotative = valuesSplit[2].Contains("AN");
+					category.IsDatum = valuesSplit[2].Contains("DA");
+					category.IsView = valuesSplit[2].Contains("VW");
 				}
 
 				// add to the list
-				results.Add(o);
+				results.Add(category);
 			}
 			return results;
 		}
