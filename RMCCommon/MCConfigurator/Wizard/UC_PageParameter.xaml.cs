@@ -48,7 +48,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard {
 					return;
 				}
 			}
-			(this.DataContext as PageParameter).CompletePage();
+			vm.CompletePage();
 		}
 	}
 }

@@ -123,17 +123,17 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 
 		public void GoBack()
 		{
-			OptionPageVM optionPageVM = this.buildHistory.LastOrDefault<OptionPageVM>();
-			if (optionPageVM != null)
+			OptionPageVM previousPage = this.buildHistory.LastOrDefault();
+			if (previousPage != null)
 			{
-				foreach (FilterVM addedFilter in optionPageVM.AddedFilters)
+				foreach (FilterVM addedFilter in previousPage.AddedFilters)
 				{
 					this._buildingCheck.Filters.Remove(addedFilter);
 				}
-				this.buildHistory.Remove(optionPageVM);
+				this.buildHistory.Remove(previousPage);
 			}
-			optionPageVM.Margin = new Thickness(this.CurrentPage.FullWidth * -1.0, 0.0, this.CurrentPage.FullWidth, 0.0);
-			this.NextPage = optionPageVM;
+			previousPage.Margin = new Thickness(-this.CurrentPage.FullWidth, 0.0, this.CurrentPage.FullWidth, 0.0);
+			this.NextPage = previousPage;
 			this.NextPage.FullWidth = this.CurrentPage.FullWidth;
 			this.NextPage.TransitionComplete += new OptionPageVM.TransitionCompleteDelegate(this.NextPage_TransitionComplete);
 			this.CurrentPage.Swipe(true, false);
@@ -142,10 +142,10 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 
 		public void StartOver()
 		{
-			OptionPageVM optionPageVM = this.buildHistory.FirstOrDefault<OptionPageVM>();
-			optionPageVM.Margin = new Thickness(this.CurrentPage.FullWidth * -1.0, 0.0, this.CurrentPage.FullWidth, 0.0);
-			optionPageVM.FullWidth = this.CurrentPage.FullWidth;
-			this.NextPage = optionPageVM;
+			OptionPageVM startPage = this.buildHistory.FirstOrDefault();
+			startPage.Margin = new Thickness(-this.CurrentPage.FullWidth, 0.0, this.CurrentPage.FullWidth, 0.0);
+			startPage.FullWidth = this.CurrentPage.FullWidth;
+			this.NextPage = startPage;
 			this.NextPage.TransitionComplete += new OptionPageVM.TransitionCompleteDelegate(this.NextPage_TransitionComplete);
 			this.CurrentPage.Swipe(true, false);
 			this.NextPage.Swipe(false, false);
@@ -190,17 +190,17 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				case "M210":
 				case "M220":
 				case "M230":
-					this._buildingCheck.SelectedCheck = this._buildingCheck.CheckTypeOptions.Where((CheckOptionVM x) => x.CheckType == (CheckVM.CheckTypes)(this.CurrentPage as PageQuestions).SelectedOption.AnswerArgs).FirstOrDefault<CheckOptionVM>();
+					this._buildingCheck.SelectedCheck = this._buildingCheck.CheckTypeOptions.Where(x => x.CheckType == (CheckVM.CheckTypes)(this.CurrentPage as PageQuestions).SelectedOption.AnswerArgs).FirstOrDefault();
 					break;
 				case "M240":
 					PageQuestions pageQuestions = this.CurrentPage as PageQuestions;
 					List<FilterVM> filterForPage = this.GetFilterForPage(pageQuestions);
-					filterForPage.ForEach((FilterVM x) => this._buildingCheck.Filters.Add(x));
+					filterForPage.ForEach(x => this._buildingCheck.Filters.Add(x));
 					this.CurrentPage.AddedFilters.AddRange(filterForPage);
 					break;
 				case "ELEMENT":
 					List<FilterVM> elementFilters = this.GetFilterForPage(this.CurrentPage);
-					elementFilters.ForEach((FilterVM x) => this._buildingCheck.Filters.Add(x));
+					elementFilters.ForEach(x => this._buildingCheck.Filters.Add(x));
 					this.CurrentPage.AddedFilters.AddRange(elementFilters);
 					break;
 				case "E001":
@@ -272,7 +272,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					filterVM.FieldIsUserDefined = true;
 					filterVM.FieldTitle = pageUserDefined.FieldName;
 					filterVM.Value = pageUserDefined.DefaultValue;
-					filterVM.Validation = (FilterVM.ValidationTypes)pageUserDefined.ParameterTypes.Where((ListItemVM x) => x.IsChecked).FirstOrDefault<ListItemVM>().Id;
+					filterVM.Validation = (FilterVM.ValidationTypes)pageUserDefined.ParameterTypes.Where(x => x.IsChecked).FirstOrDefault().Id;
 					this._buildingCheck.Filters.Add(filterVM);
 					this.CurrentPage.AddedFilters.Add(filterVM);
 					break;
@@ -283,32 +283,32 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					break;
 			}
 			bool showFilter = this.CurrentPage.PageId != "E110" || (bool)(this.CurrentPage as PageQuestions).SelectedOption.AnswerArgs;
-			OptionPageVM optionPageVM = this.GeneratePage(nextPageId, showFilter);
-			if (optionPageVM != null)
+			OptionPageVM newPage = this.GeneratePage(nextPageId, showFilter);
+			if (newPage != null)
 			{
 				if (continueArgs != null)
 				{
-					if (continueArgs is WizardVM.RoomSpaceOptions && optionPageVM is PageQuestions)
+					if (continueArgs is WizardVM.RoomSpaceOptions && newPage is PageQuestions)
 					{
-						foreach (Option option in (optionPageVM as PageQuestions).Options)
+						foreach (Option option in (newPage as PageQuestions).Options)
 						{
 							option.SetRoomOrSpace((WizardVM.RoomSpaceOptions)continueArgs);
 						}
 					}
-					else if (continueArgs is NamingArgs && optionPageVM is PageName)
+					else if (continueArgs is NamingArgs && newPage is PageName)
 					{
-						(optionPageVM as PageName).IsNumber = (continueArgs as NamingArgs).IsNumber;
-						(optionPageVM as PageName).ObjectType = (continueArgs as NamingArgs).ObjectType;
+						(newPage as PageName).IsNumber = (continueArgs as NamingArgs).IsNumber;
+						(newPage as PageName).ObjectType = (continueArgs as NamingArgs).ObjectType;
 					}
-					else if (continueArgs is OptionPageVM && optionPageVM is PageUserDefined)
+					else if (continueArgs is OptionPageVM && newPage is PageUserDefined)
 					{
-						(optionPageVM as PageUserDefined).SetSourcePage(continueArgs as OptionPageVM);
+						(newPage as PageUserDefined).SetSourcePage(continueArgs as OptionPageVM);
 					}
 				}
-				optionPageVM.Margin = new Thickness(this.CurrentPage.FullWidth, 0.0, this.CurrentPage.FullWidth * -1.0, 0.0);
-				optionPageVM.FullWidth = this.CurrentPage.FullWidth;
+				newPage.Margin = new Thickness(this.CurrentPage.FullWidth, 0.0, -this.CurrentPage.FullWidth, 0.0);
+				newPage.FullWidth = this.CurrentPage.FullWidth;
 				this.buildHistory.Add(this.CurrentPage);
-				this.NextPage = optionPageVM;
+				this.NextPage = newPage;
 				this.NextPage.TransitionComplete += new OptionPageVM.TransitionCompleteDelegate(this.NextPage_TransitionComplete);
 				this.CurrentPage.Swipe(true, true);
 				this.NextPage.Swipe(false, true);
@@ -1472,7 +1472,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				{
 					bool needsOr = this._buildingCheck.Filters.Count > 0;
 					List<FilterVM> filters = new List<FilterVM>();
-					foreach (ListItemVM li in (pg as PageListSelect).ListItems.Where((ListItemVM x) => x.IsChecked))
+					foreach (ListItemVM li in (pg as PageListSelect).ListItems.Where(x => x.IsChecked))
 					{
 						FilterVM categoryFilter = new FilterVM(this._buildingCheck);
 						categoryFilter.Category = FilterVM.Categories.Category;
@@ -1546,12 +1546,12 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				}
 				case "E320":
 				{
-					WizardVM.PhaseStatusOptions phaseStatusOptions = (WizardVM.PhaseStatusOptions)(pg as PageTextAndOptions).SelectedOption.AnswerArgs;
+					WizardVM.PhaseStatusOptions phaseStatus = (WizardVM.PhaseStatusOptions)(pg as PageTextAndOptions).SelectedOption.AnswerArgs;
 					FilterVM filterVM = new FilterVM(this._buildingCheck);
 					filterVM.Category = FilterVM.Categories.PhaseStatus;
 					filterVM.Property = (pg as PageTextAndOptions).Text;
 					filterVM.Condition = FilterVM.Conditions.Equal;
-					filterVM.Value = phaseStatusOptions.ToString();
+					filterVM.Value = phaseStatus.ToString();
 					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
 					{
@@ -1564,7 +1564,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 					FilterVM filterVM = new FilterVM(this._buildingCheck);
 					filterVM.Category = FilterVM.Categories.Level;
 					filterVM.Property = "Elevation";
-					filterVM.Condition = (FilterVM.Conditions)pageLevel.Comparers.Where((ListItemVM x) => x.IsChecked).FirstOrDefault<ListItemVM>().Id;
+					filterVM.Condition = (FilterVM.Conditions)pageLevel.Comparers.Where(x => x.IsChecked).FirstOrDefault().Id;
 					filterVM.Value = pageLevel.LevelHeight.ToString();
 					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
@@ -1656,7 +1656,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							filterVM.Category = FilterVM.Categories.Workset;
 							break;
 					}
-					filterVM.Condition = (FilterVM.Conditions)pageName.Comparers.Where((ListItemVM x) => x.IsChecked).FirstOrDefault<ListItemVM>().Id;
+					filterVM.Condition = (FilterVM.Conditions)pageName.Comparers.Where(x => x.IsChecked).FirstOrDefault().Id;
 					filterVM.Value = pageName.Text;
 					filterVM.Operator = ((!this._includeMode) ? FilterVM.Operators.Exclude : FilterVM.Operators.And);
 					return new List<FilterVM>
@@ -1666,10 +1666,10 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 				}
 				case "M240":
 				{
-					WizardVM.CoordinationOptions coordinationOptions = (WizardVM.CoordinationOptions)(pg as PageQuestions).SelectedOption.AnswerArgs;
+					WizardVM.CoordinationOptions coordinationOption = (WizardVM.CoordinationOptions)(pg as PageQuestions).SelectedOption.AnswerArgs;
 					FilterVM filterVM = new FilterVM(this._buildingCheck);
 					bool addInstanceFilter = false;
-					switch (coordinationOptions)
+					switch (coordinationOption)
 					{
 						case WizardVM.CoordinationOptions.Duplicate:
 							addInstanceFilter = true;
@@ -1685,7 +1685,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							filterVM.Condition = FilterVM.Conditions.Included;
 							filterVM.Property = (from x in sharedData.CategoryDataObjects
 								where String.IsNullOrEmpty(x.ParentName) && x.Name == "Generic Models"
-								select x).FirstOrDefault<CategoryData>().BICValue;
+								select x).FirstOrDefault().BICValue;
 							filterVM.Value = "True";
 							addInstanceFilter = true;
 							this._buildingCheck.Name = "Generic Models";
@@ -1705,7 +1705,7 @@ namespace DORRENO.Revit.ModelChecker.MCConfigurator.Wizard
 							filterVM.Condition = FilterVM.Conditions.Included;
 							filterVM.Property = (from x in sharedData.CategoryDataObjects
 								where String.IsNullOrEmpty(x.ParentName) && x.Name == "Mass"
-								select x).FirstOrDefault<CategoryData>().BICValue;
+								select x).FirstOrDefault().BICValue;
 							filterVM.Value = "True";
 							addInstanceFilter = true;
 							this._buildingCheck.Name = "Mass Elements";
