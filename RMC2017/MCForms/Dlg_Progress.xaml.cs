@@ -1029,77 +1029,77 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         }
                     }
 
-                    List<Element> elem = null;
+                    List<Element> groupElems = null;
                     switch (revitFilters.Count)
                     {
                         case 0:
-                            elem = isFirst ? new List<Element>() : inc;
+                            groupElems = isFirst ? new List<Element>() : inc;
                             break;
                         case 1:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(revitFilters[0]).ToList();
+                            groupElems = new FilteredElementCollector(RevitDoc).WherePasses(revitFilters[0]).ToList();
                             break;
                         default:
-                            elem = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(revitFilters)).ToList();
+                            groupElems = new FilteredElementCollector(RevitDoc).WherePasses(new LogicalAndFilter(revitFilters)).ToList();
                             break;
                     }
 
-                    if (!ProcessTypeFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.FamilyType), RevitDoc))
+                    if (!ProcessTypeFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.FamilyType), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply type filters";
                     }
 
                     //In Place Filters
-                    if (!ProcessInPlaceFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Family && x.Property == "Is In-Place"), RevitDoc))
+                    if (!ProcessInPlaceFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Family && x.Property == "Is In-Place"), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply In-Place filters";
                     }
 
                     //Parameter Filters
-                    if (!ProcessParameterFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Parameter && x.Condition != FilterVM.Conditions.Duplicated), RevitDoc))
+                    if (!ProcessParameterFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Parameter && x.Condition != FilterVM.Conditions.Duplicated), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply parameter filters";
                     }
 
                     //API Filters
-                    if (!ProcessAPIFilter(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.API_ParameterSetting && x.Condition != FilterVM.Conditions.Duplicated), RevitDoc))
+                    if (!ProcessAPIFilter(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.API_ParameterSetting && x.Condition != FilterVM.Conditions.Duplicated), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply API parameter filters";
                     }
 
                     //Spatial Element Filters
-                    if (!ProcessSpatialElementFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Room || x.Category == FilterVM.Categories.Space), RevitDoc))
+                    if (!ProcessSpatialElementFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Room || x.Category == FilterVM.Categories.Space), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply room and/or space filters";
                     }
 
                     //Redundancy Filters
-                    if (!ProcessRedundancyFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Redundant), RevitDoc))
+                    if (!ProcessRedundancyFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Redundant), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply redundancy filters";
                     }
 
                     //Duplicated Parameter Filters
-                    if (!ProcessDuplicatedParameterFilters(ref elem, currFilter.Filters.Where(x => x.Condition == FilterVM.Conditions.Duplicated), RevitDoc))
+                    if (!ProcessDuplicatedParameterFilters(ref groupElems, currFilter.Filters.Where(x => x.Condition == FilterVM.Conditions.Duplicated), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply parameter duplication filters";
                     }
 
                     //Host Filters
-                    if (!ProcessHostFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Host)))
+                    if (!ProcessHostFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.Host)))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply Host filters";
                     }
 
                     //Host Parameter Filters
-                    if (!ProcessHostParameterFilters(ref elem, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.HostParameter), RevitDoc))
+                    if (!ProcessHostParameterFilters(ref groupElems, currFilter.Filters.Where(x => x.Category == FilterVM.Categories.HostParameter), RevitDoc))
                     {
                         ck.ParentSection.HasError = true;
                         ck.ParentSection.ErrorMessage = "Failed to apply host parameter filters";
@@ -1107,17 +1107,17 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                     if (isFirst)
                     {
-                        inc = elem;
+                        inc = groupElems;
                     }
                     else
                     {
                         switch (currFilter.Operator)
                         {
                             case FilterVM.Operators.And:
-                                inc = inc.Intersect(elem, new ElementComparerID()).ToList();
+                                inc = inc.Intersect(groupElems, new ElementComparerID()).ToList();
                                 break;
                             case FilterVM.Operators.Exclude:
-                                inc = inc.Except(elem, new ElementComparerID()).ToList();
+                                inc = inc.Except(groupElems, new ElementComparerID()).ToList();
                                 break;
                         }
                     }
@@ -1212,9 +1212,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms
         private bool ProcessTypeFilters(ref List<Element> elems, IEnumerable<FilterVM> typeFilters, Document revitDoc)
         {
             var Types = elems.Where(x => x is ElementType);
-            var Insts = elems.Select(x => x.GetTypeId()).Where(x => x != ElementId.InvalidElementId).GroupBy(x => x.IntegerValue).Select(x => x.First()).Select(revitDoc.GetElement).Where(x => x != null);
+            var instanceTypes = elems.Select(x => x.GetTypeId()).Where(x => x != ElementId.InvalidElementId).GroupBy(x => x.IntegerValue).Select(x => x.First()).Select(revitDoc.GetElement).Where(x => x != null);
 
-            var elementTypes = Types.Concat(Insts).GroupBy(x => x.Id).Select(x => x.First()).ToList();
+            var elementTypes = Types.Concat(instanceTypes).GroupBy(x => x.Id).Select(x => x.First()).ToList();
 
             foreach (var f in typeFilters)
             {
@@ -1272,9 +1272,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (f.Property)
                     {
                         case "Location":
-                            foreach (var e in Elems.GroupBy(x => ElementComparerLocation.GetLocationHash(x)).Where(x => x.Count() > 1))
+                            foreach (var locationGroup in Elems.GroupBy(x => ElementComparerLocation.GetLocationHash(x)).Where(x => x.Count() > 1))
                             {
-                                switch (e.Key)
+                                switch (locationGroup.Key)
                                 {
                                     case "Skip":
                                         continue;
@@ -1284,10 +1284,10 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                         List<int> checkedListCurve = new List<int>();
                                         var elc = new ElementComparerLocation();
 
-                                        foreach (var e1 in e.Where(x => x.Category != null))
+                                        foreach (var e1 in locationGroup.Where(x => x.Category != null))
                                         {
                                             checkedListCurve.Add(e1.Id.IntegerValue);
-                                            foreach (var e2 in e.Where(x => !checkedListCurve.Contains(x.Id.IntegerValue) && x.Category != null && x.Category.Id.IntegerValue == e1.Category.Id.IntegerValue && elc.Equals(x, e1)))
+                                            foreach (var e2 in locationGroup.Where(x => !checkedListCurve.Contains(x.Id.IntegerValue) && x.Category != null && x.Category.Id.IntegerValue == e1.Category.Id.IntegerValue && elc.Equals(x, e1)))
                                             {
                                                 newElems.Add(e1);
                                                 newElems.Add(e2);
@@ -1299,11 +1299,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                                         List<int> checkedList = new List<int>();
 
                                         //perform checks against location points
-                                        foreach (var e1 in e.Where(x => x.Category.Id.IntegerValue != -2000127))
+                                        foreach (var e1 in locationGroup.Where(x => x.Category.Id.IntegerValue != -2000127))
                                         {
                                             if (e1 is Room || e1 is Space)
                                             {
-                                                foreach (var e2 in e.Where(x => (x is Room || x is Space) && !checkedList.Contains(x.Id.IntegerValue)))
+                                                foreach (var e2 in locationGroup.Where(x => (x is Room || x is Space) && !checkedList.Contains(x.Id.IntegerValue)))
                                                 {
                                                     if (ElementComparerLocation.CheckRoom(e1, e2))
                                                     {
@@ -1429,51 +1429,51 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         {
                             case "Name":
                             case "Number":
-                                string valu = null;
+                                string spatialValue = null;
                                 if (spatElem != null)
                                 {
-                                    valu = (f.Property == "Name") ? spatElem.Name.Replace(spatElem.Number, string.Empty).Trim() : spatElem.Number;
+                                    spatialValue = (f.Property == "Name") ? spatElem.Name.Replace(spatElem.Number, string.Empty).Trim() : spatElem.Number;
                                 }
 
                                 switch (f.Condition)
                                 {
                                     case FilterVM.Conditions.Equal:
-                                        if (spatElem != null && valu == f.Value)
+                                        if (spatElem != null && spatialValue == f.Value)
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
                                     case FilterVM.Conditions.NotEqual:
-                                        if (spatElem != null && valu != f.Value)
+                                        if (spatElem != null && spatialValue != f.Value)
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
                                     case FilterVM.Conditions.Contains:
-                                        if (spatElem != null && valu.Contains(f.Value))
+                                        if (spatElem != null && spatialValue.Contains(f.Value))
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
                                     case FilterVM.Conditions.DoesNotContain:
-                                        if (spatElem != null && !valu.Contains(f.Value))
+                                        if (spatElem != null && !spatialValue.Contains(f.Value))
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
                                     case FilterVM.Conditions.Defined:
-                                        if ((f.Value == "True" && spatElem != null && !string.IsNullOrEmpty(valu)) || (f.Value == "False" && (spatElem == null || string.IsNullOrEmpty(valu))))
+                                        if ((f.Value == "True" && spatElem != null && !string.IsNullOrEmpty(spatialValue)) || (f.Value == "False" && (spatElem == null || string.IsNullOrEmpty(spatialValue))))
                                         {
                                             newElems.Add(e);
                                         }
                                         break;
 
                                     case FilterVM.Conditions.Undefined:
-                                        if ((f.Value == "True" && (spatElem == null || string.IsNullOrEmpty(valu))) || (f.Value == "False" && spatElem != null && !string.IsNullOrEmpty(valu)))
+                                        if ((f.Value == "True" && (spatElem == null || string.IsNullOrEmpty(spatialValue))) || (f.Value == "False" && spatElem != null && !string.IsNullOrEmpty(spatialValue)))
                                         {
                                             newElems.Add(e);
                                         }
@@ -1481,7 +1481,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
                                     case FilterVM.Conditions.Matches:
                                         var re = new Regex(f.Value);
-                                        if (spatElem != null && re.IsMatch(valu))
+                                        if (spatElem != null && re.IsMatch(spatialValue))
                                         {
                                             newElems.Add(e);
                                         }
@@ -1686,16 +1686,16 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                     switch (flt.Category)
                     {
                         case FilterVM.Categories.Parameter:
-                            foreach (var w in elems.GroupBy(x => sharedRevit.GetParamValue(x, flt.Property, true, false, RevitDoc)).Where(x => !string.IsNullOrEmpty(x.Key) && x.Count() > 1))
+                            foreach (var duplicateGroup in elems.GroupBy(x => sharedRevit.GetParamValue(x, flt.Property, true, false, RevitDoc)).Where(x => !string.IsNullOrEmpty(x.Key) && x.Count() > 1))
                             {
-                                dupes.AddRange(w);
+                                dupes.AddRange(duplicateGroup);
                             }
                             break;
 
                         case FilterVM.Categories.API_ParameterSetting:
-                            foreach (var w in elems.GroupBy(x => sharedRevit.GetApiParameterValue(x, flt.Property)).Where(x => !string.IsNullOrEmpty(x.Key) && x.Count() > 1))
+                            foreach (var duplicateGroup in elems.GroupBy(x => sharedRevit.GetApiParameterValue(x, flt.Property)).Where(x => !string.IsNullOrEmpty(x.Key) && x.Count() > 1))
                             {
-                                dupes.AddRange(w);
+                                dupes.AddRange(duplicateGroup);
                             }
                             break;
                     }
