@@ -240,9 +240,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 case StorageType.ElementId:
                     if (GetElemNameForIDParams)
                     {
-                        Element paramValue = doc.GetElement(p.AsElementId());
-                        if (paramValue == null) return string.Empty;
-                        return sharedRevit.GetElementDisplayName(paramValue, doc);
+                        Element referencedElem = doc.GetElement(p.AsElementId());
+                        if (referencedElem == null) return string.Empty;
+                        return sharedRevit.GetElementDisplayName(referencedElem, doc);
                     }
                     else
                     {
@@ -333,8 +333,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             if (e == null)
             { return null; }
 
-            ElementId elemTypeId = e.GetTypeId();
-            return doc.Document.GetElement(elemTypeId);
+            return doc.Document.GetElement(e.GetTypeId());
         }
 
         private static string ConstructTypeList(List<Element> instList, UIDocument doc, out List<Element> typeList)
@@ -376,8 +375,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 return;
             }
 
-            ElementId eId = new ElementId(ElemID);
-            Element e = RevitApp.ActiveUIDocument.Document.GetElement(eId);
+            Element e = RevitApp.ActiveUIDocument.Document.GetElement(new ElementId(ElemID));
 
             if (e == null)
             {
@@ -388,13 +386,11 @@ namespace DORRENO.Revit.ModelChecker.MCForms
 
             if (e is ElementType)
             {
-                List<Element> elems = ObjectRetrieval.GetAllInstances(e as ElementType, RevitApp.ActiveUIDocument);
-                ShowElems(elems);
+                ShowElems(ObjectRetrieval.GetAllInstances(e as ElementType, RevitApp.ActiveUIDocument));
             }
             else if (e is Family)
             {
-                List<Element> elems = ObjectRetrieval.GetAllInstances(e as Family, RevitApp.ActiveUIDocument);
-                ShowElems(elems);
+                ShowElems(ObjectRetrieval.GetAllInstances(e as Family, RevitApp.ActiveUIDocument));
             }
             else if (e is View)
             {
@@ -410,8 +406,7 @@ namespace DORRENO.Revit.ModelChecker.MCForms
             }
             else
             {
-                List<Element> elems = new List<Element>() { e };
-                ShowElems(elems);
+                ShowElems(new List<Element>() { e });
             }
         }
 
