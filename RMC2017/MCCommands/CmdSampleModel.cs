@@ -45,12 +45,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
             ConfigurationVM configVM = new ConfigurationVM(sCurrentConfig);
 
             if (!configVM.HasRead || configVM.ReadException != null) {
-                string read = "Failed to read configuration file, checks could not be run.";
+                string readError = "Failed to read configuration file, checks could not be run.";
 
                 if (configVM.ReadException != null)
-                    read += "\n\n" + configVM.ReadException.Message;
+                    readError += "\n\n" + configVM.ReadException.Message;
 
-                MessageBox.Show(read, "Read Failure", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(readError, "Read Failure", MessageBoxButton.OK, MessageBoxImage.Error);
                 return Result.Failed;
             }
 

@@ -71,9 +71,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, true);
 
             //Add each typeid and typename to the report
-            foreach (DesignOption m in dops)
+            foreach (DesignOption option in dops)
             {
-                ElementReportVM er = new ElementReportVM(m.Name, m.Id.IntegerValue, 1, false);
+                ElementReportVM er = new ElementReportVM(option.Name, option.Id.IntegerValue, 1, false);
                 fi.AddListItem(er);
             }
             fi.SortResultsByName();
@@ -248,9 +248,9 @@ namespace DORRENO.Revit.ModelChecker.MCForms.Overall
             FileResultVM fi = new FileResultVM(Doc.PathName, FileResultVM.FileTypeEnum.Primary, false);
 
             //Add each area scheme to the report
-            foreach (Element g in schemes)
+            foreach (Element scheme in schemes)
             {
-                ElementReportVM er = new ElementReportVM(g.Name, g.Id.IntegerValue, 1, false);
+                ElementReportVM er = new ElementReportVM(scheme.Name, scheme.Id.IntegerValue, 1, false);
                 fi.AddListItem(er);
             }
 
