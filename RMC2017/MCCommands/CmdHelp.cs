@@ -21,7 +21,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) {
 
             //Try to open the help file
-            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || File.Exists(sharedData.SetupInfo.HelpFile)) {
+            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || sharedData.SetupInfo.HelpFile.ToLower().StartsWith("https:") || File.Exists(sharedData.SetupInfo.HelpFile)) {
                 Process.Start(sharedData.SetupInfo.HelpFile);
             } else {
                 MessageBox.Show("Help file could not be found at the specified path: \n\n" + sharedData.SetupInfo.HelpFile + "\n\nHelp could not be opened.", "Help Missing", MessageBoxButton.OK, MessageBoxImage.Warning);

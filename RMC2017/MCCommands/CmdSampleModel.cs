@@ -61,7 +61,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommands {
             string sSampleModel = configVM.SampleModelPath;
             
             //If the sample model has a path it needs to be downloaded and downloaded to the local folder
-            if (configVM.SampleModelPath.StartsWith("http:")) {
+            if (configVM.SampleModelPath.ToLower().StartsWith("http:") || configVM.SampleModelPath.ToLower().StartsWith("https:")) {
                 try {
                     //Create the folder if needed
                     if (!Directory.Exists(sDownloadFolder)) {

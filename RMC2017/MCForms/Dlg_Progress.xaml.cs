@@ -120,66 +120,71 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                 }
                 else
                 {
-                    List<Document> docs = new List<Document>() { RevitDoc };
-
-                    if (fs.CheckLinks)
+                    try
                     {
-                        docs.AddRange(ObjectRetrieval.GetLinkedDocs(RevitDoc));
-                    }
+                        List<Document> docs = new List<Document>() { RevitDoc };
 
-                    List<string> completedDocs = CheckResults.Results.Select(x => x.RevitFile).ToList();
-                    List<Document> linkedCompletedDocs = docs.Where(x => completedDocs.Contains(x.PathName)).ToList();
-                    if (linkedCompletedDocs != null && linkedCompletedDocs.Count > 0)
-                    {
-                        linkedCompletedDocs.ForEach(x => docs.Remove(x));
-                    }
-
-                    fileNumber++;
-
-                    foreach (Document currdoc in docs)
-                    {
-                        var nextResult = new CheckResultVM(cfg, currdoc.PathName);
-                        pct = 5;
-                        string header = "(" + fileNumber + "/" + RunOptions.FileList.Count + ") ";
-                        header += currdoc == RevitDoc ? Path.GetFileName(currdoc.PathName) : "<Link> " + Path.GetFileName(currdoc.PathName);
-                        UpdateProgress(pct, "Beginning Section Checks", ((fileNumber - 1) / RunOptions.FileList.Count) * 100, header);
-
-                        double stepPct = 90 / nextResult.TotalActiveSections;
-
-                        foreach (var h in nextResult.Headings)
+                        if (fs.CheckLinks)
                         {
-                            foreach (var s in h.ActiveSections)
-                            {
-                                UpdateProgress(pct, "Checking Section: " + s.NameTitleText, -1, "");
-                                // Initialize temporary values for the checking callback
-                                checkBase = pct;
-                                checkStep = stepPct / s.ActiveChecks.Count;
-
-                                CheckSection(s, currdoc);
-
-                                pct += stepPct;
-                            }
+                            docs.AddRange(ObjectRetrieval.GetLinkedDocs(RevitDoc));
                         }
 
-                        UpdateProgress(pct, "Finalizing Result", -1, "");
-                        nextResult.sortAll();
-                        foreach (var h in nextResult.Headings)
+                        List<string> completedDocs = CheckResults.Results.Select(x => x.RevitFile).ToList();
+                        List<Document> linkedCompletedDocs = docs.Where(x => completedDocs.Contains(x.PathName)).ToList();
+                        if (linkedCompletedDocs != null && linkedCompletedDocs.Count > 0)
                         {
-                            foreach (var s in h.Sections)
-                            {
-                                s.FullWidth = 600;
-                            }
+                            linkedCompletedDocs.ForEach(x => docs.Remove(x));
                         }
 
-                        UpdateProgress(100, "Checks Complete", -1, "");
+                        fileNumber++;
 
-                        CheckResults.AddResult(nextResult);
+                        foreach (Document currdoc in docs)
+                        {
+                            var nextResult = new CheckResultVM(cfg, currdoc.PathName);
+                            pct = 5;
+                            string header = "(" + fileNumber + "/" + RunOptions.FileList.Count + ") ";
+                            header += currdoc == RevitDoc ? Path.GetFileName(currdoc.PathName) : "<Link> " + Path.GetFileName(currdoc.PathName);
+                            UpdateProgress(pct, "Beginning Section Checks", ((fileNumber - 1) / RunOptions.FileList.Count) * 100, header);
+
+                            double stepPct = 90.0 / nextResult.TotalActiveSections;
+
+                            foreach (var h in nextResult.Headings)
+                            {
+                                foreach (var s in h.ActiveSections)
+                                {
+                                    UpdateProgress(pct, "Checking Section: " + s.NameTitleText, -1, "");
+                                    // Initialize temporary values for the checking callback
+                                    checkBase = pct;
+                                    checkStep = stepPct / s.ActiveChecks.Count;
+
+                                    CheckSection(s, currdoc);
+
+                                    pct += stepPct;
+                                }
+                            }
+
+                            UpdateProgress(pct, "Finalizing Result", -1, "");
+                            nextResult.sortAll();
+                            foreach (var h in nextResult.Headings)
+                            {
+                                foreach (var s in h.Sections)
+                                {
+                                    s.FullWidth = 600;
+                                }
+                            }
+
+                            UpdateProgress(100, "Checks Complete", -1, "");
+
+                            CheckResults.AddResult(nextResult);
+                        }
                     }
-
-                    //Close the Revit file if it was opened for the checks
-                    if (CloseFile)
+                    finally
                     {
-                        RevitDoc.Close(false);
+                        //Close the Revit file if it was opened for the checks
+                        if (CloseFile)
+                        {
+                            RevitDoc.Close(false);
+                        }
                     }
 
                 }
@@ -613,22 +618,22 @@ namespace DORRENO.Revit.ModelChecker.MCForms
                         switch (flt.Condition)
                         {
                             case FilterVM.Conditions.Equal:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) == Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                             case FilterVM.Conditions.NotEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) != Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) > Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                             case FilterVM.Conditions.LessThan:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) < Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                             case FilterVM.Conditions.GreaterOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) >= Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                             case FilterVM.Conditions.LessOrEqual:
-                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= double.Parse(flt.Value)).ToList();
+                                filteredLevels = LLevels.Where(x => Math.Round(x.Elevation, 3) <= Math.Round(double.Parse(flt.Value), 3)).ToList();
                                 break;
                         }
                     }
