@@ -27,7 +27,7 @@ namespace RMC.Tests
           <Filter Operator=""Exclude"" Category=""Parameter"" Property=""Width"" Condition=""GreaterOrEqual"" Value=""300"" Unit=""Millimeters"" UnitClass=""Length"" FieldTitle="""" UserDefined=""False"" Validation=""Length"" />
         </Check>
       </Section>
-      <Check CheckName=""Size"" IsModelCheck=""True"" Description=""Reports the file size of a Revit model in MB (megabytes)."" ShowList=""False"" FailureMessage="""" FailureCondition=""ReportElements"" CheckType=""FileSize"" IsRequired=""False"" IsInitialized=""True"" />
+      <Check CheckName=""Size"" IsModelCheck=""True"" Description=""Size of the central file"" ShowList=""False"" FailureMessage="""" FailureCondition=""ReportElements"" CheckType=""FileSize"" IsRequired=""False"" IsInitialized=""True"" />
     </Section>
   </Heading>
   <Heading HeadingText=""Views"" Description="""">
@@ -119,6 +119,12 @@ namespace RMC.Tests
         {
             HeadingVM views = Load("office.xml", Xml).Headings[1];
             Assert.Equal(new[] { "2" }, views.ActiveSections.Select(x => x.Name));
+
+            // a run clones the sections: one without checks keeps its own IsChecked, not its sub-sections' state
+            SectionVM elements = new SectionVM(views) { IsChecked = true };
+            views.AddSection(elements);
+            elements.AddSection(new SectionVM(views) { IsChecked = false });
+            Assert.True(elements.Clone(views, null).IsChecked);
         }
     }
 }

@@ -66,15 +66,19 @@ namespace RMC.Tests
             ConfigurationVM config = Load();
             CheckVM check = config.Headings[0].Sections[0].Checks[0];
             check.Name = "Wall Mark Prefix";
+            Assert.True(config.Dirty);
             FilterVM mark = check.Filters[1];
             mark.Value = "EW-";
             check.MoveFilter(mark, true);
             Assert.True(config.Dirty);
+            var changed = new System.Collections.Generic.List<string>();
+            config.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
             string savedPath = TempFile("Saved.xml");
             Exception ex;
             Assert.True(config.Save(out ex, savedPath));
             Assert.Equal(savedPath, config.FilePath);
+            Assert.Contains("FileDisplay", changed);
             Assert.False(config.Dirty);
 
             XmlDocument saved = new XmlDocument();

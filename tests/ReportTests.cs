@@ -30,7 +30,9 @@ namespace RMC.Tests
             tower.Headings.Add(heading);
             Section(heading, "1.1", "Levels");
             Section(heading, "1.2", "Grids");
-            Section(heading, "1.3", "Walls").AddFailure(new ElementData { ID = "1234", CategoryName = "Walls", FamilyName = "Basic Wall", TypeName = "Generic <200mm>" }, "Wall height is below 2,4 m – too low.", true);
+            SectionVM walls = Section(heading, "1.3", "Walls");
+            walls.AddFailure(new ElementData { ID = "1234", CategoryName = "Walls", FamilyName = "Basic Wall", TypeName = "Generic <200mm>" }, "Wall height is below 2,4 m – too low.", true);
+            walls.AddFailure(new ElementData { ID = "311", CategoryName = "Views", TypeName = "Floor Plan", Name = "Level 1" }, "View shows walls.", true);
             SectionVM error = Section(heading, "1.4", "Rooms");
             error.HasError = true;
             error.ErrorMessage = "Parameter 'Department' is missing.";
@@ -74,6 +76,7 @@ namespace RMC.Tests
             Assert.Contains("1234: Walls : Basic Wall : Generic &lt;200mm&gt;", html);
             Assert.DoesNotContain("<200mm>", html);
             Assert.Contains("Wall height is below 2,4 m – too low.", html);
+            Assert.Contains("311: Views : Floor Plan : Level 1", html);
             Assert.Contains("Room is not enclosed (3)", html);
             Assert.Contains("Walls overlap (2)", html);
             Assert.Contains("Total: 5", html);
@@ -119,6 +122,19 @@ namespace RMC.Tests
         }
 
         [Fact]
+        public void FileResultCloneKeepsItsListSettingAndNewItemsRefreshTheCount()
+        {
+            FileResultVM clone = new FileResultVM("/projects/Tower.rvt", FileResultVM.FileTypeEnum.Primary, true).Clone();
+            var changed = new System.Collections.Generic.List<string>();
+            clone.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            clone.AddListItem(new ElementReportVM("Room is not enclosed", 55, 3, true));
+
+            Assert.True(clone.ShowList);
+            Assert.Contains("TotalCount", changed);
+        }
+
+        [Fact]
         public void SavedFileHoldsTheHtmlAndAFailedSaveLeavesNoFile()
         {
             sharedData.InitializeLogging(false);
@@ -135,10 +151,21 @@ namespace RMC.Tests
         }
 
         [Fact]
+        public void ARunWithNoActiveSectionReadsBackAsAnEmptyReport()
+        {
+            sharedData.InitializeLogging(false);
+            ReportDialogVM dialog = new ReportDialogVM();
+            dialog.AddResult(new CheckResultVM("/projects/Tower.rvt", Config, Date));
+            CheckResultVM read = Assert.Single(XmlInterface.ReadXML(XmlInterface.GenerateXML(dialog)).Results);
+            Assert.Empty(read.Headings);
+        }
+
+        [Fact]
         public void TextThatIsNotXmlGivesNoReport()
         {
             Assert.Null(XmlInterface.ReadXML(""));
             Assert.Null(XmlInterface.ReadXML("Model Checker report"));
+            Assert.Null(XmlInterface.ReadXML("<MCSettings Name=\"Office\" />"));
         }
 
         [Fact]

@@ -10,6 +10,8 @@ namespace RMC.Tests
         {
             Assert.True(UnitConverter.getDecimalFeetFromImperial("10'-6\"", out double feet));
             Assert.Equal(10.5, feet, 6);
+            Assert.True(UnitConverter.getDecimalFeetFromImperial("-0'-6\"", out feet));
+            Assert.Equal(-0.5, feet, 6);
             Assert.True(UnitConverter.getDecimalFeetFromMetric("3048mm", out double metric));
             Assert.Equal(10.0, metric, 6);
             Assert.True(UnitConverter.getDecimalFeetFromMetric("2.5m", out metric));
@@ -27,6 +29,8 @@ namespace RMC.Tests
 
             Assert.Equal(System.Math.PI, UnitConverter.ConvertFromDbUnits(180, UnitConverter.Units.Radians), 4);
             Assert.Equal(100, UnitConverter.ConvertFromDbUnits(90, UnitConverter.Units.Grads), 6);
+            Assert.Equal(3.048, UnitConverter.ConvertFromDbUnits(1, UnitConverter.Units.Decimenters), 6);
+            Assert.Contains(UnitConverter.Units.CubicMeters, UnitConverter.GetValidUnits(UnitConverter.UnitClasses.Volume));
         }
     }
 }

@@ -67,7 +67,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 this._headings = value;
-                this.OnPropertyChanged("Sections");
+                this.OnPropertyChanged("Headings");
             }
         }
 

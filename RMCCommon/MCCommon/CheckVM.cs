@@ -129,7 +129,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         public bool IsRequired
         {
             get { return ((_config == null || _config.AllowRequired) && _isRequired); }
-            set { _isRequired = value; OnPropertyChanged("IsRequired"); }
+            set { _isRequired = value; if (_config != null) _config.Dirty = true; OnPropertyChanged("IsRequired"); }
         }
 
         public bool ShowRequirementValue
@@ -193,6 +193,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_model != value)
                 {
                     _model = value;
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("IsModelCheck");
                     OnPropertyChanged("IsElementCheck");
                     OnPropertyChanged("HeaderText");
@@ -210,6 +211,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_model == value)
                 {
                     _model = !value;
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("IsModelCheck");
                     OnPropertyChanged("IsElementCheck");
                     OnPropertyChanged("HeaderText");
@@ -249,6 +251,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_showList != value)
                 {
                     _showList = value;
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("ShowList");
                 }
             }
@@ -256,7 +259,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
         public bool AllowRequired
         {
-            get { return _config.AllowRequired; }
+            get { return (_config != null && _config.AllowRequired); }
         }
 
         public bool AllowFilters
@@ -329,6 +332,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _name = value;
+                if (_config != null) _config.Dirty = true;
                 OnPropertyChanged("Name");
                 OnPropertyChanged("FieldTitle");
             }
@@ -340,6 +344,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _description = value;
+                if (_config != null) _config.Dirty = true;
                 OnPropertyChanged("Description");
             }
         }
@@ -352,6 +357,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_cond != value)
                 {
                     _cond = value;
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("FailureCondition");
                     OnPropertyChanged("FailureConditionString");
                 }
@@ -366,6 +372,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (GetFailConditionDisplay(_cond) != value)
                 {
                     _cond = Enum.GetValues(typeof(FailureConditions)).Cast<FailureConditions>().Where(x => GetFailConditionDisplay(x) == value).FirstOrDefault();
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("FailureCondition");
                     OnPropertyChanged("FailureConditionString");
                 }
@@ -380,6 +387,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_failMessage != value)
                 {
                     _failMessage = value;
+                    if (_config != null) _config.Dirty = true;
                     OnPropertyChanged("FailureMessage");
                 }
             }
@@ -482,8 +490,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             retCheck.IsRequired = IsRequired;
             retCheck.IsChecked = IsChecked;
             retCheck.Name = Name;
-            retCheck.Description = Description;
             retCheck.SelectedCheck = retCheck.CheckTypeOptions.Where(x => x.CheckType == SelectedCheck.CheckType).FirstOrDefault();
+            retCheck.Description = Description;
             retCheck.FailureCondition = FailureCondition;
             retCheck.FailureMessage = FailureMessage;
 
@@ -517,6 +525,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             Description = baseCheck.Description;
             IsElementCheck = baseCheck.IsElementCheck;
             ShowList = baseCheck.ShowList;
+            foreach (FilterVM flt in Filters) flt.PropertyChanged -= filterPropChange; //Clear reports no old items
             Filters.Clear();
             foreach (FilterVM flt in baseCheck.Filters)
             {

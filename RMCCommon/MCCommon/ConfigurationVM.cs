@@ -36,6 +36,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_name != value)
                 {
                     _name = value;
+                    Dirty = true;
                     OnPropertyChanged("ConfigName");
                     OnPropertyChanged("ConfigWindowTitle");
                 }
@@ -97,6 +98,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_iconPath != value)
                 {
                     _iconPath = value;
+                    Dirty = true;
                     OnPropertyChanged("IconPath");
                     MainIcon = LoadImage(_iconPath);
                 }
@@ -115,6 +117,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_imagePath != value)
                 {
                     _imagePath = value;
+                    Dirty = true;
                     OnPropertyChanged("ImagePath");
                     MainImage = LoadImage(_imagePath);
                 }
@@ -165,6 +168,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 {
 
                     _sampleModelPath = value;
+                    Dirty = true;
                     OnPropertyChanged("SampleModelPath");
                 }
             }
@@ -182,6 +186,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_allowRequired != value)
                 {
                     _allowRequired = value;
+                    Dirty = true;
                     OnPropertyChanged("AllowRequired");
                     OnPropertyChanged("DisallowRequired");
                 }
@@ -199,6 +204,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 if (_allowRequired == value)
                 {
                     _allowRequired = !value;
+                    Dirty = true;
                     OnPropertyChanged("AllowRequired");
                     OnPropertyChanged("DisallowRequired");
                 }
@@ -352,7 +358,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                     sharedData.Log.AddLine("Attempting HTTP download of contents", modCode, true);
                     using (var client = new WebClient())
                     {
-                        fileText = new StreamReader(client.OpenRead(_filePath)).ReadToEnd();
+                        using (var reader = new StreamReader(client.OpenRead(_filePath)))
+                        {
+                            fileText = reader.ReadToEnd();
+                        }
                     }
                     sharedData.Log.AddLine("File Contents read successfully", modCode, true);
                 }
@@ -446,6 +455,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 {
                     _filePath = filePath;
                     this.OnPropertyChanged("FilePath");
+                    this.OnPropertyChanged("FileDisplay");
                     Dirty = false;
                     return true;
                 }
@@ -691,6 +701,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                         break;
                 }
             }
+            if (nd.Attributes["Description"] != null) { ck.Description = nd.Attributes["Description"].Value; } //the check type set its own description
 
             sharedData.Log.AddLine("Checking substructure", modCode, true);
             foreach (XmlNode cnd in nd.ChildNodes)

@@ -59,13 +59,13 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         #region Commands
 
         public static RoutedCommand cmdAddCurrent = new RoutedCommand();
-        public static RoutedCommand cmdAdd = new RoutedCommand();
+        public RoutedCommand cmdAdd = new RoutedCommand();
         public static RoutedCommand cmdClear = new RoutedCommand();
         public static RoutedCommand cmdAllLinks = new RoutedCommand();
         public static RoutedCommand cmdNoLinks = new RoutedCommand();
         public static RoutedCommand cmdRun = new RoutedCommand();
         public static RoutedCommand cmdCancel = new RoutedCommand();
-        public static RoutedCommand cmdHelp = new RoutedCommand();
+        public RoutedCommand cmdHelp = new RoutedCommand();
 
         #endregion
 

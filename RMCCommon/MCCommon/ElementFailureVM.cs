@@ -15,7 +15,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _element = value;
-                OnPropertyChanged("ElementName");
+                OnPropertyChanged("FailedElement");
             }
         }
         public List<string> Failures

@@ -190,7 +190,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
             item.FileResult = this;
             _items.Add(item);
-            OnPropertyChanged("ItemCount");
+            OnPropertyChanged("TotalCount");
+            OnPropertyChanged("ShowList");
+            OnPropertyChanged("AllowExpand");
             OnPropertyChanged("SummaryDisplay");
             OnPropertyChanged("ListItems");
         }
@@ -208,7 +210,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
        
         public FileResultVM Clone()
         {
-            FileResultVM clone = new FileResultVM(this.FilePath, this.FileType, ShowList);
+            FileResultVM clone = new FileResultVM(this.FilePath, this.FileType, _showList);
             clone.DisplayOverride = this.DisplayOverride;
             clone.DisplayWidth = this.DisplayWidth;
             clone.ShowCountColumn = this.ShowCountColumn;

@@ -22,17 +22,18 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
   public partial class Frm_Configure : Window
   {
     ConfigurationVM Config = null;
+    bool closeConfirmed = false;
     #region Routed Commands
-    public static RoutedCommand cmdOpen = new RoutedCommand();
-    public static RoutedCommand cmdSave = new RoutedCommand();
+    public RoutedCommand cmdOpen = new RoutedCommand();
+    public RoutedCommand cmdSave = new RoutedCommand();
     public static RoutedCommand cmdSaveAs = new RoutedCommand();
     public static RoutedCommand cmdFinish = new RoutedCommand();
     public static RoutedCommand cmdGenSettings = new RoutedCommand();
     public static RoutedCommand cmdSummary = new RoutedCommand();
-    public static RoutedCommand cmdCancel = new RoutedCommand();
-    public static RoutedCommand cmdHelp = new RoutedCommand();
-    public static RoutedCommand cmdExpandAll = new RoutedCommand();
-    public static RoutedCommand cmdCollapseAll = new RoutedCommand();
+    public RoutedCommand cmdCancel = new RoutedCommand();
+    public RoutedCommand cmdHelp = new RoutedCommand();
+    public RoutedCommand cmdExpandAll = new RoutedCommand();
+    public RoutedCommand cmdCollapseAll = new RoutedCommand();
     #endregion
     #region properties
     public string filePath
@@ -180,7 +181,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
               msg += "\n\nError: " + this.Config.ReadException.Message;
             }
             MessageBox.Show(msg, "Load Failed", MessageBoxButton.OK, MessageBoxImage.Error);
-            this.Config = null;
+            this.Config = (ConfigurationVM)this.DataContext; //keep the configuration still shown
           }
         }
       }
@@ -232,21 +233,18 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         {
           string msg = "You have not saved your configuration, if you quit you will need to configure again before running checks.\n\nWould you like to exit?";
           MessageBoxResult answer = MessageBox.Show(msg, "Save?", MessageBoxButton.YesNo, MessageBoxImage.Warning, MessageBoxResult.Yes);
-          if (answer == MessageBoxResult.Yes)
-          {
-            exec_SaveAs(null, null);
-          }
-          else
+          if (answer != MessageBoxResult.Yes)
           {
             return;
           }
         }
+        this.closeConfirmed = true; //already asked, closing asks no more
         this.Close();
       }
     }
     private void exec_Help(object sender, ExecutedRoutedEventArgs e)
     {
-      if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") ||
+      if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || sharedData.SetupInfo.HelpFile.ToLower().StartsWith("https:") ||
         System.IO.File.Exists(sharedData.SetupInfo.HelpFile))
       {
         Process.Start(sharedData.SetupInfo.HelpFile);
@@ -477,7 +475,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 
     private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
-      if (this.Config == null)
+      if (this.Config == null || this.closeConfirmed)
       {
         return;
       }

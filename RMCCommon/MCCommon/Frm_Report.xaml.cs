@@ -19,12 +19,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         /// <summary>
         /// This command object will be used as an public accessor to hook into routed commands.
         /// </summary>
-        public static RoutedCommand cmdClipboard = new RoutedCommand();
-        public static RoutedCommand cmdHtml = new RoutedCommand();
-        public static RoutedCommand cmdCancel = new RoutedCommand();
-        public static RoutedCommand cmdHelp = new RoutedCommand();
-        public static RoutedCommand cmdExpand = new RoutedCommand();
-        public static RoutedCommand cmdCollapse = new RoutedCommand();
+        public RoutedCommand cmdClipboard = new RoutedCommand();
+        public RoutedCommand cmdHtml = new RoutedCommand();
+        public RoutedCommand cmdCancel = new RoutedCommand();
+        public RoutedCommand cmdHelp = new RoutedCommand();
+        public RoutedCommand cmdExpand = new RoutedCommand();
+        public RoutedCommand cmdCollapse = new RoutedCommand();
 
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         /// <param name="e"></param>
         private void exec_Help(object sender, ExecutedRoutedEventArgs e)
         {
-            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || File.Exists(sharedData.SetupInfo.HelpFile))
+            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || sharedData.SetupInfo.HelpFile.ToLower().StartsWith("https:") || File.Exists(sharedData.SetupInfo.HelpFile))
                 Process.Start(sharedData.SetupInfo.HelpFile);
             else
                 System.Windows.MessageBox.Show("Help file could not be found at the specified path: \n\n" + sharedData.SetupInfo.HelpFile + "\n\nHelp could not be opened.", "Help Missing", MessageBoxButton.OK, MessageBoxImage.Warning);

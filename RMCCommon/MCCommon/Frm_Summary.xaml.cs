@@ -14,12 +14,12 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
     {
         #region Class Declarations
  
-        public static RoutedCommand cmdHtml = new RoutedCommand();
-        public static RoutedCommand cmdClipboard = new RoutedCommand();
-        public static RoutedCommand cmdCancel = new RoutedCommand();
-        public static RoutedCommand cmdHelp = new RoutedCommand();
-        public static RoutedCommand cmdExpandAll = new RoutedCommand();
-        public static RoutedCommand cmdCollapseAll = new RoutedCommand();
+        public RoutedCommand cmdHtml = new RoutedCommand();
+        public RoutedCommand cmdClipboard = new RoutedCommand();
+        public RoutedCommand cmdCancel = new RoutedCommand();
+        public RoutedCommand cmdHelp = new RoutedCommand();
+        public RoutedCommand cmdExpandAll = new RoutedCommand();
+        public RoutedCommand cmdCollapseAll = new RoutedCommand();
     
 
         #endregion
@@ -147,7 +147,8 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 ht.SaveFile(ht.GenerateSummary(Vm), SFD.FileName);
 
                 //open summary after completion
-                Process.Start(SFD.FileName);
+                if (File.Exists(SFD.FileName))
+                    Process.Start(SFD.FileName);
 
                 if (!sharedData.IsPathInTemplateFolder(SFD.FileName))
                     sharedData.HtmlExportLocation = Path.GetDirectoryName(SFD.FileName);
@@ -196,7 +197,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
         /// <param name="e"></param>
         private void exec_Help(object sender, ExecutedRoutedEventArgs e)
         {
-            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || File.Exists(sharedData.SetupInfo.HelpFile))
+            if (sharedData.SetupInfo.HelpFile.ToLower().StartsWith("http:") || sharedData.SetupInfo.HelpFile.ToLower().StartsWith("https:") || File.Exists(sharedData.SetupInfo.HelpFile))
                 Process.Start(sharedData.SetupInfo.HelpFile);
             else
                 System.Windows.MessageBox.Show("Help file could not be found at the specified path: \n\n" + sharedData.SetupInfo.HelpFile + "\n\nHelp could not be opened.", "Help Missing", MessageBoxButton.OK, MessageBoxImage.Warning);

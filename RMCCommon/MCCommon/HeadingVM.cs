@@ -39,6 +39,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _text = value;
+                if (Config != null) Config.Dirty = true;
                 OnPropertyChanged("HeadingText");
             }
         }
@@ -49,6 +50,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _description = value;
+                if (Config != null) Config.Dirty = true;
                 OnPropertyChanged("Description");
             }
         }

@@ -66,6 +66,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _name = value;
+                if ((Heading != null) && (Heading.Config != null)) Heading.Config.Dirty = true;
                 OnPropertyChanged("Name");
             }
         }
@@ -78,6 +79,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _title = value;
+                if ((Heading != null) && (Heading.Config != null)) Heading.Config.Dirty = true;
                 OnPropertyChanged("Title");
             }
         }
@@ -90,6 +92,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             set
             {
                 _description = value;
+                if ((Heading != null) && (Heading.Config != null)) Heading.Config.Dirty = true;
                 OnPropertyChanged("Description");
             }
         }
@@ -473,10 +476,10 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             clone.Name = Name;
             clone.Title = Title;
             clone.Description = Description;
+            clone.ShowCheck = ShowCheck;
             clone.IsChecked = IsChecked;
             clone.IsExpandedPrimary = IsExpandedPrimary;
             clone.IsExpandedSecondary = IsExpandedSecondary;
-            clone.ShowCheck = ShowCheck;
             foreach (CheckVM item in Checks)
                 clone.AddCheck(item.Clone(cfg));
             foreach (SectionVM item in SubSections)

@@ -64,7 +64,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 case UnitClasses.Length:
                     return new List<Units> { Units.Default, Units.Inches, Units.Feet, Units.Millimeters, Units.Centimeters, Units.Meters };
                 case UnitClasses.Volume:
-                    return new List<Units> { Units.Default, Units.CubicYards, Units.CubicFeet, Units.CubicInches, Units.CubicCentimeters, Units.CubicMillimeters, Units.Liters, Units.USGallons };
+                    return new List<Units> { Units.Default, Units.CubicYards, Units.CubicFeet, Units.CubicInches, Units.CubicMeters, Units.CubicCentimeters, Units.CubicMillimeters, Units.Liters, Units.USGallons };
                 case UnitClasses.None:
                 default:
                     return new List<Units> { Units.None };
@@ -258,7 +258,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                             bool armInches = getDecimalInches(wholeInches, out wholeInchValue);
                             if (armInches)
                             {
-                                decimalFeet = decimalFeet + (wholeInchValue / 12);
+                                decimalFeet = wholeFeet.Trim().StartsWith("-") ? decimalFeet - (wholeInchValue / 12) : decimalFeet + (wholeInchValue / 12);
                                 return true;
                             }
                         }
@@ -339,7 +339,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                 case Units.Meters:
                     return .3048;
                 case Units.Decimenters:
-                    return .03048;
+                    return 3.048;
 
                 //area
                 case Units.SquareFeet:

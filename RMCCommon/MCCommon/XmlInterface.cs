@@ -85,6 +85,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                             XmlAttribute elemDataGeneric = doc.CreateAttribute("GenericName");
                             elemDataGeneric.Value = f.FailedElement.GenericElementName;
                             elemData.Attributes.Append(elemDataGeneric);
+                            XmlAttribute elemDataName = doc.CreateAttribute("Name");
+                            elemDataName.Value = f.FailedElement.Name;
+                            elemData.Attributes.Append(elemDataName);
 
                             failures.AppendChild(elemData);
                             foreach (string fmsg in f.Failures)
@@ -183,6 +186,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             ReportDialogVM results = new ReportDialogVM();
             if (allResults == null)
             {
+                if (doc.GetElementsByTagName("Report").Item(0) == null) return null; //not a report
                 results.AddResult(CreateFileResult(doc.GetElementsByTagName("Report").Item(0)));
             }
             else
@@ -245,6 +249,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
                             fail.FailedElement.CategoryName = failuresChild.Attributes["Category"].Value;
                             fail.FailedElement.TypeName = failuresChild.Attributes["Type"].Value;
                             fail.FailedElement.GenericElementName = failuresChild.Attributes["GenericName"].Value;
+                            if (failuresChild.Attributes["Name"] != null) fail.FailedElement.Name = failuresChild.Attributes["Name"].Value;
                         }
                     }
                     sec.AddFailure(fail);
@@ -295,7 +300,7 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
             string runDate = nd.Attributes["RunDate"].Value;
             string configFile = nd.Attributes["ConfigFile"].Value;
             CheckResultVM res = new CheckResultVM(revitFile, configFile, runDate);
-            if (nd.ChildNodes[0].Name == "Heading")
+            if (nd.ChildNodes.Count == 0 || nd.ChildNodes[0].Name == "Heading") //a run of no sections has no headings
             {
                 foreach (XmlNode headingNode in nd.ChildNodes)
                 {

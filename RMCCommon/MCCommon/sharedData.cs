@@ -247,8 +247,9 @@ namespace DORRENO.Revit.ModelChecker.MCCommon
 					else
 						exists = false;
 					response.Close();
-				} catch
+				} catch (Exception ex)
 				{
+					if (response == null) response = (ex as WebException)?.Response as HttpWebResponse; //an error status comes as an exception
 					if (response != null) response.Close();
 				}
 
